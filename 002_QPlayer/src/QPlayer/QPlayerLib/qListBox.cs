@@ -1,0 +1,43 @@
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace WelsaRio
+{
+  // qListBox class to avoid the flickering
+  public class qListBox : System.Windows.Forms.ListBox
+  {
+    public qListBox() : base()
+    {
+      SetStyle(ControlStyles.UserPaint | 
+        ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
+      DrawMode = DrawMode.OwnerDrawFixed;
+    }
+    protected override void OnPaint(PaintEventArgs e)
+    {
+      Region iRegion = new Region(e.ClipRectangle);
+      e.Graphics.FillRegion(new SolidBrush(this.BackColor), iRegion);
+
+      if (this.Items.Count > 0)
+      {
+        for (int i = 0; i < this.Items.Count; ++i)
+        {
+          System.Drawing.Rectangle irect = this.GetItemRectangle(i);
+          
+          if (e.ClipRectangle.IntersectsWith(irect))
+          {
+            DrawItemState itemState = 
+              (((this.SelectionMode == SelectionMode.One && this.SelectedIndex == i) ||
+              (this.SelectionMode == SelectionMode.MultiSimple && this.SelectedIndices.Contains(i)) ||
+              (this.SelectionMode == SelectionMode.MultiExtended && this.SelectedIndices.Contains(i))) ? DrawItemState.Selected : DrawItemState.Default);
+
+            DrawItemEventArgs des = new DrawItemEventArgs(e.Graphics, 
+              this.Font, irect, i, itemState, this.ForeColor, this.BackColor);
+
+            this.OnDrawItem(des);
+            iRegion.Complement(irect);
+          }
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,8 @@
+namespace WelsaRio
+{
+    public enum ShuffleType
+    {
+        Off = 0,
+        FromSelected
+    }
+}
