@@ -280,7 +280,7 @@ namespace mFastRen
                         {
                             fileName = str.Substring(folder.Length);
                             RichTextBox box2 = this.richTextBoxFileListBefore;
-                            box2.Text = box2.Text + ((this.richTextBoxFileListBefore.Text != string.Empty) ? ("\r\n" + fileName) : fileName);
+                            box2.Text = box2.Text + ((this.richTextBoxFileListBefore.Text != string.Empty) ? ("\n" + fileName) : fileName);
                             string stringValue1 = fileName;
                             for (int i = 0; i < this.listBoxTodoOperations.Items.Count; i++)
                             {
@@ -288,7 +288,7 @@ namespace mFastRen
                                 stringValue1 = ToolsBL.DoTaskOperation(taskOperation, stringValue1);
                             }
                             RichTextBox box3 = this.richTextBoxFileListAfter;
-                            box3.Text = box3.Text + ((this.richTextBoxFileListAfter.Text != string.Empty) ? ("\r\n" + stringValue1) : stringValue1);
+                            box3.Text = box3.Text + ((this.richTextBoxFileListAfter.Text != string.Empty) ? ("\n" + stringValue1) : stringValue1);
                         }
                     }
                     this.buttonApply.Enabled = this.IsChanges();
