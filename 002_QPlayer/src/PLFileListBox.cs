@@ -312,25 +312,18 @@ namespace WelsaRio
 
         #region Events
 
-        internal delegate void ToggleFullscreenModeHandler();
         internal event ToggleFullscreenModeHandler ToggleFullscreenMode;
 
-        internal delegate void SelectedTabChangedHandler(TabButton selectedTabButton);
         internal event SelectedTabChangedHandler SelectedTabChanged;
 
-        internal delegate void TransparencyChangedHandler();
         internal event TransparencyChangedHandler TransparencyChanged;
 
-        internal delegate void SettingsChangedHandler();
         internal event SettingsChangedHandler SettingsChanged;
 
-        internal delegate void ApplicationTitleHandler(string title);
         internal event ApplicationTitleHandler ApplicationTitle;
 
-        internal delegate void TabColorsChangedHandler();
         internal event TabColorsChangedHandler TabColorsChanged;
 
-        internal delegate void CheckForUpdatesHandler(bool forced);
         internal event CheckForUpdatesHandler CheckForUpdates;
 
         #endregion

@@ -340,7 +340,7 @@ namespace WelsaRio
                         {
                             string temp = WebHelperBL.DownloadFileToTemporaryPath(s);
                             PlaylistFile f = (PlaylistFile)listBoxPlaylist.Items[index];
-                            string possibleAlbumThumbFilePath = f.Directory + "\\album_thumb.jpg";
+                            string possibleAlbumThumbFilePath = Path.Combine(f.Directory, "album_thumb.jpg");
 
                             if (File.Exists(possibleAlbumThumbFilePath))
                                 File.Delete(possibleAlbumThumbFilePath);
@@ -404,7 +404,7 @@ namespace WelsaRio
 
                     string temp = WebHelperBL.DownloadFileToTemporaryPath(strInternetFilePath);
                     PlaylistFile f = (PlaylistFile)listBoxPlaylist.Items[index];
-                    string possibleAlbumThumbFilePath = f.Directory + "\\album_thumb.jpg";
+                    string possibleAlbumThumbFilePath = Path.Combine(f.Directory, "album_thumb.jpg");
 
                     if (File.Exists(possibleAlbumThumbFilePath))
                         File.Delete(possibleAlbumThumbFilePath);
@@ -453,7 +453,7 @@ namespace WelsaRio
                         return;
                     }
                     PlaylistFile f = (PlaylistFile)listBoxPlaylist.Items[index];
-                    string possibleAlbumThumbFilePath = f.Directory + "\\album_thumb.jpg";
+                    string possibleAlbumThumbFilePath = Path.Combine(f.Directory, "album_thumb.jpg");
 
                     if (File.Exists(possibleAlbumThumbFilePath))
                         File.Delete(possibleAlbumThumbFilePath);

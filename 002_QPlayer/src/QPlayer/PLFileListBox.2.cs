@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
 using WelsaRio.Properties;
-using QTrackBarNamespace;
 using System.Linq;
 using QPlayer;
 using WelsaRio;
@@ -191,7 +190,7 @@ namespace WelsaRio
             }
             else if (lb.Items.Count > 0)
             {
-                if (shuffleType == ShuffleType.None)
+                if (shuffleType == ShuffleType.Off)
                 {
                     int num3 = this.GetFirstSelectedIndex(lb);
                     if (!flag)
@@ -382,7 +381,7 @@ namespace WelsaRio
 
         private Bitmap GetAlbumThumbImage(string folder)
         {
-            return (Bitmap)Image.FromFile(folder + @"\album_thumb.jpg").GetThumbnailImage(0x4b, 0x4b, null, IntPtr.Zero);
+            return DrawingBL.GetThumbnailImage(folder + @"\album_thumb.jpg", 0x4b, 0x4b, false);
         }
 
         private int GetAlbumFirstSongIndex(int startIndex)
@@ -561,9 +560,9 @@ namespace WelsaRio
             List<QPlayer.PlaylistData> playlists = SettingsBL.GetPlaylists();
             if (settings.ShowDialog() == DialogResult.OK)
             {
-                if (this.OpacityChanged != null)
+                if (this.TransparencyChanged != null)
                 {
-                    this.OpacityChanged(SettingsBL.Transparency);
+                    this.TransparencyChanged(SettingsBL.Transparency);
                 }
                 this.PlaylistBackColor = settings.Color1;
                 this.PlaylistSecondaryBackColor = settings.Color2;
@@ -573,14 +572,14 @@ namespace WelsaRio
                 this.PlaylistImageBackColor = settings.Color6;
                 this.PlaylistImageBorderColor = settings.Color7;
                 this.UpdatePlaylistColors();
-                if (this.OtherColorsChanged != null)
+                if (this.TabColorsChanged != null)
                 {
-                    this.OtherColorsChanged(settings.Color1, settings.Color4, settings.Color2, settings.Color5,
+                    this.TabColorsChanged(settings.Color1, settings.Color4, settings.Color2, settings.Color5,
                         settings.Color3, settings.Color8, settings.Color9);
                 }
-                if (this.SettingsSaved != null)
+                if (this.SettingsChanged != null)
                 {
-                    this.SettingsSaved();
+                    this.SettingsChanged();
                 }
                 int smooth = (WelsaRio.Properties.Settings.Default["UseSmoothScrollListBox"] != null && WelsaRio.Properties.Settings.Default.UseSmoothScrollListBox) ? 1 : 0;
                 Win32.SystemParametersInfo(Win32.SystemParameterInfoAction.SPI_SETLISTBOXSMOOTHSCROLLING, 0, smooth, 0);
@@ -615,9 +614,9 @@ namespace WelsaRio
 
         private void DoMemoryListAddEffect(string title)
         {
-            if (this.MemoryListChanged != null)
+            if (this.ApplicationTitle != null)
             {
-                this.MemoryListChanged(string.Format("Added to memorylist - {0}", title));
+                this.ApplicationTitle(string.Format("Added to memorylist - {0}", title));
             }
             this.ListBoxItemsChanged();
         }

@@ -384,7 +384,7 @@ namespace WelsaRio {
         }
 
         private void appMessageFilter_AppMessage(AppMessageFilter.AppMessageType appMessageType, string message) {
-            if (appMessageType == AppMessageFilter.AppMessageType.PlayMessage) {
+            if (appMessageType == AppMessageFilter.AppMessageType.PlayFile) {
                 this.MediaPlayerPlay(message);
                 Application.DoEvents();
             } else if (appMessageType == AppMessageFilter.AppMessageType.RefreshList) {

@@ -86,7 +86,7 @@ namespace WelsaRio
 
             try
             {
-                using (Image img = Image.FromFile(imageFilename))
+                using (Image img = Image.FromStream(new MemoryStream(File.ReadAllBytes(imageFilename))))
                 {
                     return GetThumbnailImage(img, w, h, remainAspectRatio);
                 }

@@ -887,7 +887,7 @@ namespace WelsaRio
 
         private void menuItemFullscreen_Click(object sender, EventArgs e)
         {
-            if (r != null) r();
+            if (ToggleFullscreenMode != null) ToggleFullscreenMode();
         }
                 
         private void menuItemAbout_Click(object sender, EventArgs e)
@@ -969,7 +969,7 @@ namespace WelsaRio
 
         private void menuItemCheckForUpdates_Click(object sender, EventArgs e)
         {
-            if (ab != null) ab();
+            if (CheckForUpdates != null) CheckForUpdates();
         }
                
         #endregion

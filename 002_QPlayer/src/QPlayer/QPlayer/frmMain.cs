@@ -283,7 +283,7 @@ namespace WelsaRio
             {
                 Logging.Log(ex.ToString());
             }
-            Application.Exit();
+            Application.ExitThread();
         }
 
         private void player1_ShuffleChanged()

@@ -56,6 +56,7 @@ namespace WelsaRio
             plFileListBox1.Tabs = tabControl1;
             plFileListBox1.TabColorsChanged += new PLFileListBox.TabColorsChangedHandler(plFileListBox1_TabColorsChanged);
             plFileListBox1.SelectedTabChanged += new PLFileListBox.SelectedTabChangedHandler(plFileListBox1_SelectedTabChanged);
+            plFileListBox1.SettingsChanged += new PLFileListBox.SettingsChangedHandler(LoadPlayLists);
         }
 
         private void InitializeComponent()

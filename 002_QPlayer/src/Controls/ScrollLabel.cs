@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace WelsaRio
+{
+    /// <summary>
+    /// The status line of the player.
+    /// </summary>
+    public class ScrollLabel : Label
+    {
+    }
+}
