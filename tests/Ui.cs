@@ -65,6 +65,20 @@ namespace Tests
             throw new MissingMemberException(name);
         }
 
+        public static void Set(object target, string name, object value)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, All);
+                if (field != null)
+                {
+                    field.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new MissingMemberException(name);
+        }
+
         public static object Call(object target, string name, params object[] args)
         {
             Type type = target as Type ?? target.GetType();
@@ -93,6 +107,11 @@ namespace Tests
                 Thread.Sleep(20);
             }
             return true;
+        }
+
+        public static IEnumerable<Control> AllControls(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
         }
 
         public static string TempFolder()

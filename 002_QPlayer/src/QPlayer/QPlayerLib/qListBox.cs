@@ -12,6 +12,28 @@ namespace WelsaRio
         ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
       DrawMode = DrawMode.OwnerDrawFixed;
     }
+
+    // Mono moves the data position of a bound list to its first item when the selection is cleared, and that
+    // selects the item again (.NET leaves the position alone): a cleared selection selects nothing from the data.
+    private bool selectionCleared;
+
+    protected override bool AllowSelection
+    {
+      get { return !selectionCleared && base.AllowSelection; }
+    }
+
+    protected override void OnSelectedIndexChanged(System.EventArgs e)
+    {
+      selectionCleared = SelectedIndex == -1;
+      try
+      {
+        base.OnSelectedIndexChanged(e);
+      }
+      finally
+      {
+        selectionCleared = false;
+      }
+    }
     protected override void OnPaint(PaintEventArgs e)
     {
       Region iRegion = new Region(e.ClipRectangle);
