@@ -35,6 +35,30 @@ namespace Tests
             Environment.SetEnvironmentVariable("HOME", Folder);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Folder, ".config"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Folder, ".local", "share"));
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(UpdateServer.RepositoryRoot(), "stubs", "bin") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+        }
+
+        /// <summary>A program on the PATH, in front of the stand-ins, that writes the arguments it gets to a file.</summary>
+        public static string RecordingProgram(string name)
+        {
+            string folder = Ui.TempFolder();
+            string record = Path.Combine(folder, name + ".args");
+            File.WriteAllText(Path.Combine(folder, name), "#!/bin/sh\necho \"$*\" > \"" + record + "\"\n");
+            Process.Start("chmod", "+x \"" + Path.Combine(folder, name) + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", folder + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+            return record;
+        }
+
+        /// <summary>Answers Mono's open or save file dialog with a file.</summary>
+        public static Action<Form> FileDialogAnswer(string path)
+        {
+            return dialog =>
+            {
+                Control fileName = Ui.AllControls(dialog).LastOrDefault(c => c.GetType() == typeof(ComboBox));
+                if (fileName == null) return;
+                fileName.Text = path;
+                dialog.AcceptButton.PerformClick();
+            };
         }
     }
 

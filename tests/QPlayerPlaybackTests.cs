@@ -216,11 +216,7 @@ namespace Tests
             {
                 using (QPlayerWindow window = Open(music))
                 {
-                    Ui.AnswerDialogs(DialogResult.OK, dialog =>
-                    {
-                        Ui.AllControls(dialog).Last(c => c.GetType() == typeof(ComboBox)).Text = file;
-                        Ui.AllControls(dialog).OfType<Button>().Single(b => b.Text == "Open").PerformClick();
-                    });
+                    Ui.AnswerDialogs(DialogResult.OK, TestHome.FileDialogAnswer(file));
                     Ui.Call(window.List, "menuItemOpenFile_Click", null, EventArgs.Empty);
                     Assert.Equal("03 Third.wav", window.Playing);
                     window.Player.BAStop();

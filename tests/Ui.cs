@@ -16,6 +16,8 @@ namespace Tests
     {
         private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
 
+        [ThreadStatic] private static System.Windows.Forms.Timer answerer;
+
         public static void Run(Action body)
         {
             Exception error = null;
@@ -31,21 +33,27 @@ namespace Tests
                 throw new Exception("on the window thread: " + error.Message, error);
         }
 
-        /// <summary>Every modal dialog that opens from now on gets <paramref name="answer"/>, after <paramref name="fill"/> has
-        /// seen it; the list returned gets the text of each dialog (a message box's message, a form's type name).</summary>
+        /// <summary>Every modal dialog that opens from now on (until the next call) gets <paramref name="answer"/>, after
+        /// <paramref name="fill"/> has seen it; the list returned gets the text of each dialog (a message box's message, a
+        /// form's type name).</summary>
         public static List<string> AnswerDialogs(DialogResult answer, Action<Form> fill = null)
         {
             var seen = new List<string>();
-            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            if (answerer != null) answerer.Dispose();
+            var timer = answerer = new System.Windows.Forms.Timer { Interval = 50 };
+            bool answering = false;
             timer.Tick += (s, e) =>
             {
+                if (answering) return;
+                answering = true;
                 foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
                 {
                     var message = form.GetType().GetField("msgbox_text", All);
                     seen.Add(message != null ? (string)message.GetValue(form) : form.GetType().Name);
                     if (fill != null) fill(form);
-                    form.DialogResult = answer;
+                    if (form.Visible) form.DialogResult = answer;
                 }
+                answering = false;
             };
             timer.Start();
             return seen;

@@ -787,7 +787,7 @@ namespace WelsaRio
                 this.menuItemDeleteFile.Visible = (this.normalPlaylist && isTabSelected) ? hasOneOrMoreSelected : false;
                 this.menuItemFileCut.Visible = false;
                 this.menuItemFileCopy.Visible = hasOneOrMoreSelected;
-                this.menuItemFilePaste.Visible = (!this.normalPlaylist && Clipboard.GetDataObject().GetDataPresent(DataFormats.FileDrop));
+                this.menuItemFilePaste.Visible = (!this.normalPlaylist && Clipboard.ContainsFileDropList());
                 this.menuItemFileRename.Visible = hasOneOrMoreSelected;
                 this.menuItemRenameDirectory.Visible = ((this.normalPlaylist && isTabSelected) && (selectedListBox.SelectedIndices.Count == 1));
                 this.menuItemCopyToClipboard.Visible = selectedListBox.SelectedIndices.Count == 1;
