@@ -124,6 +124,7 @@ namespace Tests
         {
             SettingsBL.SavePlaylists(folders.Select(f => new PlaylistData { Name = Path.GetFileName(f), Folder = f, FileTypes = new[] { "*.wav", "*.mp3" } }).ToList());
             WelsaRio.Properties.Settings.Default.LastPlaylistFolder = string.Empty;
+            WelsaRio.Properties.Settings.Default.MemoryListFiles = null;
         }
     }
 

@@ -882,7 +882,7 @@ namespace WelsaRio
                     str2 = this.SelectedTab.playlistData.Folder;
                 }
                 string[] strArray = new string[0];
-                strArray = str3.Split(new char[] { '\\' });
+                strArray = str3.Split(new char[] { '\\', '/' });
                 if (strArray.Length > 0)
                 {
                     string str4 = "";
@@ -919,7 +919,7 @@ namespace WelsaRio
 
         private void menuItemSendFilesToClipboardListItem_Click(object sender, EventArgs e)
         {
-            string str = ((string)((MenuItem)sender).Tag).TrimEnd(new char[] { '\\' });
+            string str = ((string)((MenuItem)sender).Tag).TrimEnd(new char[] { '\\' }).Replace('\\', Path.DirectorySeparatorChar);
             int num = 0;
             for (int i = this.GetFirstSelectedIndex(this.listBoxPlaylist); i >= 0; i--)
             {

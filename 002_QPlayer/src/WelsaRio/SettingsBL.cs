@@ -30,7 +30,10 @@ namespace WelsaRio
         {
             if (!File.Exists(PlaylistsFile))
                 return new List<PlaylistData>();
-            return XElement.Load(PlaylistsFile).Elements("Playlist").Select(el => new PlaylistData(el)).ToList();
+            using (var stream = new FileStream(PlaylistsFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            {
+                return XElement.Load(stream).Elements("Playlist").Select(el => new PlaylistData(el)).ToList();
+            }
         }
 
         public static void SavePlaylists(List<PlaylistData> playlists)

@@ -80,7 +80,7 @@ namespace WelsaRio
                 }
 
                 string[] stringSeparators = new string[0];
-                stringSeparators = playlistFolder.Split(new char[] { '\\' });
+                stringSeparators = playlistFolder.Split(new char[] { '\\', '/' });
                 if (stringSeparators.Length > 0)
                 {
                     string artist = string.Empty;
@@ -162,7 +162,7 @@ namespace WelsaRio
                 }
 
                 string[] stringSeparators = new string[0];
-                stringSeparators = playlistFolder.Split(new char[] { '\\' });
+                stringSeparators = playlistFolder.Split(new char[] { '\\', '/' });
                 if (stringSeparators.Length > 0)
                 {
                     string a = "";
@@ -279,7 +279,7 @@ namespace WelsaRio
                 }
 
                 string[] stringSeparators = new string[0];
-                stringSeparators = playlistFolder.Split(new char[] { '\\' });
+                stringSeparators = playlistFolder.Split(new char[] { '\\', '/' });
                 if (stringSeparators.Length > 0)
                 {
                     string a = "";
@@ -374,7 +374,7 @@ namespace WelsaRio
 
                 try
                 {
-                    string[] stringSeparators = directory.Split(Path.DirectorySeparatorChar);
+                    string[] stringSeparators = directory.Split('\\', '/');
                     string folderName = stringSeparators[stringSeparators.Length - 2];
 
                     if (directory.TrimEnd(new char[] { '\\' }).Equals(directoryNewLocation + folderName, StringComparison.InvariantCultureIgnoreCase))
@@ -843,9 +843,7 @@ namespace WelsaRio
                 }
             }
 
-            ProcessStartInfo psi = new ProcessStartInfo("\"" + textFile + "\"");
-
-            Process.Start(psi);
+            Common.ExecuteProcess(textFile, string.Empty, ProcessWindowStyle.Normal);
         }
         #endregion
 
