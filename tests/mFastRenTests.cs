@@ -78,14 +78,18 @@ namespace Tests
         }
 
         [Fact]
-        public void ATypedFolderReloadsTheListsAndAMissingOneIsRefused()
+        public void ATypedOrBrowsedFolderReloadsTheListsAndAMissingOneIsRefused()
         {
             string first = MusicFolder();
             string second = Ui.TempFolder();
             Ui.WriteFile(second, "other.mp3");
             Ui.Run(() =>
             {
-                frmMain form = Open(first);
+                frmMain form = Open(second);
+                Ui.AnswerDialogs(DialogResult.OK, dialog => Ui.Get<FolderBrowserDialog>(form, "folderBrowserDialog1").SelectedPath = first);
+                Ui.Call(form, "buttonBrowseFolder_Click", null, EventArgs.Empty);
+                Assert.Equal(2, Lines(form, "richTextBoxFileListBefore").Length);
+
                 TextBox directory = Ui.Get<TextBox>(form, "textBoxDirectory");
                 directory.Text = second;
                 Ui.Call(form, "textBoxDirectory_Leave", directory, EventArgs.Empty);
