@@ -175,6 +175,41 @@ namespace Tests
         }
     }
 
+    /// <summary>Serves one file at its URL on this machine, as a web server of the user's would.</summary>
+    internal sealed class WebFile : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        public readonly string Url;
+
+        public WebFile(string name, byte[] body)
+        {
+            string prefix = "http://127.0.0.1:" + UpdateServer.FreePort() + "/";
+            Url = prefix + name;
+            listener.Prefixes.Add(prefix);
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+    }
+
     /// <summary>The update and error-report server stand-in (stubs/updates/server.py), as the programs' proxy.</summary>
     internal sealed class UpdateServer : IDisposable
     {

@@ -174,6 +174,7 @@ namespace Tests
                     Assert.False(Ui.Get<Control>(window.List, "playListButtonAbortSearch").Visible);
 
                     keyword.Text = "";
+                    Ui.WaitFor(() => false, 300);
                     window.Memory.Items.Clear();
                     Ui.Call(window.List, "textBoxMemoryListKeyword_KeyDown", keyword, new KeyEventArgs(Keys.Return));
                     Ui.WaitFor(() => false, 300);
@@ -365,21 +366,6 @@ namespace Tests
             string picture = Path.Combine(Ui.TempFolder(), "cover.png");
             using (var bitmap = new Bitmap(300, 300))
                 bitmap.Save(picture, System.Drawing.Imaging.ImageFormat.Png);
-            int port = UpdateServer.FreePort();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            new Thread(() =>
-            {
-                try
-                {
-                    HttpListenerContext context = listener.GetContext();
-                    byte[] body = File.ReadAllBytes(picture);
-                    context.Response.OutputStream.Write(body, 0, body.Length);
-                    context.Response.Close();
-                }
-                catch (Exception) { }
-            }) { IsBackground = true }.Start();
             Ui.Run(() =>
             {
                 using (var window = new QPlayerWindow())
@@ -396,12 +382,14 @@ namespace Tests
 
                     File.Delete(thumb);
                     album = list.GetItemRectangle(window.IndexOf("03 Third.wav"));
-                    drop = Drop(list, new DataObject(DataFormats.Text, "http://127.0.0.1:" + port + "/cover.png"), new Point(album.Left + 20, album.Top + 20));
-                    Ui.Call(window.List, "listBoxPlaylist_DragDrop", list, drop);
+                    using (var web = new WebFile("cover.png", File.ReadAllBytes(picture)))
+                    {
+                        drop = Drop(list, new DataObject(DataFormats.Text, web.Url), new Point(album.Left + 20, album.Top + 20));
+                        Ui.Call(window.List, "listBoxPlaylist_DragDrop", list, drop);
+                    }
                     Assert.True(File.Exists(thumb));
                 }
             });
-            listener.Close();
         }
     }
 }

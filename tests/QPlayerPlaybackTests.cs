@@ -228,25 +228,8 @@ namespace Tests
         public void AStreamThatAnswersPlaysAndIsRememberedOneThatDoesNotStaysStopped()
         {
             string music = Music.Library();
-            int port = UpdateServer.FreePort();
-            string url = "http://127.0.0.1:" + port + "/radio";
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        byte[] sound = new byte[4096];
-                        context.Response.OutputStream.Write(sound, 0, sound.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception) { }
-            }) { IsBackground = true }.Start();
+            var radio = new WebFile("radio", new byte[4096]);
+            string url = radio.Url;
             Ui.Run(() =>
             {
                 using (QPlayerWindow window = Open(music))
@@ -262,7 +245,7 @@ namespace Tests
                     Assert.Equal(url, Settings.Default.LastStreamUrl);
                     window.Player.BAStop();
 
-                    listener.Close();
+                    radio.Dispose();
                     window.Player.BAPlay(url);
                     Assert.False(window.Player.IsPlaying);
                 }

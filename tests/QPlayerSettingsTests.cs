@@ -75,8 +75,7 @@ namespace Tests
                     var window = new QPlayerWindow();
                     var balloon = Ui.Get<frmHelpBalloon>(window.Form, "helpBalloon");
                     Ui.Call(window.List, "menuItemCheckForUpdates_Click", null, EventArgs.Empty);
-                    Assert.True(Ui.WaitFor(() => balloon.Tag != null));
-                    Assert.Equal("Update is available. Please click here to install it.", Ui.Get<Label>(balloon, "labelText").Text);
+                    Assert.True(Ui.WaitFor(() => Ui.Get<Label>(balloon, "labelText").Text == "Update is available. Please click here to install it."));
                     Assert.Equal("update packet qplayer 1.0.1", File.ReadAllText((string)balloon.Tag).Trim());
                     Ui.Call(balloon, "balloon_Click", null, EventArgs.Empty);
                     Assert.True(Ui.WaitFor(() => window.Form.IsDisposed || !window.Form.Visible));

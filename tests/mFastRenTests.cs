@@ -2,9 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using mFastRen;
 using Xunit;
@@ -231,17 +228,18 @@ namespace Tests
         [Fact]
         public void UpdateCheckComparesTheServedVersionWithTheProgramsVersion()
         {
+            const string url = "http://updates.example/mfastren/update.txt";
             int major = int.Parse(Application.ProductVersion.Split('.')[0]);
-            using (var server = new VersionServer())
+            using (new UpdateServer((major + 1) + ".0"))
+                Assert.True(CheckForUpdate.IsNewVersionAvailable(url));
+            foreach (string version in new[] { Application.ProductVersion, (major - 1) + ".9", major.ToString() })
             {
-                server.Version = (major + 1) + ".0";
-                Assert.True(CheckForUpdate.IsNewVersionAvailable(server.Url));
-                server.Version = Application.ProductVersion;
-                Assert.False(CheckForUpdate.IsNewVersionAvailable(server.Url));
-                server.Version = (major - 1) + ".9";
-                Assert.False(CheckForUpdate.IsNewVersionAvailable(server.Url));
+                using (new UpdateServer(version))
+                    Assert.False(CheckForUpdate.IsNewVersionAvailable(url));
             }
-            Assert.False(CheckForUpdate.IsNewVersionAvailable("http://127.0.0.1:" + VersionServer.FreePort() + "/update.txt"));
+            System.Net.WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + UpdateServer.FreePort());
+            Assert.False(CheckForUpdate.IsNewVersionAvailable(url));
+            System.Net.WebRequest.DefaultWebProxy = null;
         }
 
         [Theory]
@@ -277,51 +275,6 @@ namespace Tests
             Assert.Empty(ToolsBL.FindMostCommonWords(new[] { "01 - Only One.mp3" }));
             Assert.Empty(ToolsBL.FindMostCommonWords(new[] { "ab.mp3", "ab.mp3" }));
             Assert.Equal(new[] { " Same Name" }, ToolsBL.FindMostCommonWords(new[] { "01 - Same Name.mp3", "02 - Same Name.mp3" }));
-        }
-
-        /// <summary>Answers every request with the version line it holds, as the update file does.</summary>
-        private sealed class VersionServer : IDisposable
-        {
-            private readonly HttpListener listener = new HttpListener();
-            public string Version = "";
-            public readonly string Url;
-
-            public VersionServer()
-            {
-                Url = "http://127.0.0.1:" + FreePort() + "/mfastren/update.txt";
-                listener.Prefixes.Add(Url.Substring(0, Url.IndexOf("/mfastren") + 1));
-                listener.Start();
-                new Thread(Serve) { IsBackground = true }.Start();
-            }
-
-            public static int FreePort()
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                return port;
-            }
-
-            private void Serve()
-            {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext context = listener.GetContext();
-                        byte[] body = Encoding.UTF8.GetBytes(Version + "\r\n");
-                        context.Response.OutputStream.Write(body, 0, body.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (Exception) { }
-            }
-
-            public void Dispose()
-            {
-                listener.Close();
-            }
         }
     }
 }
