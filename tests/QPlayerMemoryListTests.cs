@@ -169,6 +169,7 @@ namespace Tests
 
                     keyword.Text = "second";
                     Ui.Call(window.List, "textBoxMemoryListKeyword_KeyDown", keyword, new KeyEventArgs(Keys.Return));
+                    Assert.Equal(Ui.Get<Control>(window.List, "playListButtonSearch").Location, Ui.Get<Control>(window.List, "playListButtonAbortSearch").Location);
                     Ui.Call(window.List, "playListButtonAbortSearch_Click", null, EventArgs.Empty);
                     Assert.True(Ui.Get<Control>(window.List, "playListButtonSearch").Visible);
                     Assert.False(Ui.Get<Control>(window.List, "playListButtonAbortSearch").Visible);

@@ -27,7 +27,7 @@ namespace Tests
         {
             string music = Music.Library();
             Music.Wav(music, "Artist/Album One/cover.txt", 0);
-            var thread = new PlaylistUpdateThread { RootFolder = music, FileTypes = new[] { "*.wav", "*.WAV" }, TryKeepPosition = true, ImageSizeW = 98, ImageSizeH = 145 };
+            var thread = new PlaylistUpdateThread { RootFolder = music + "\\", FileTypes = new[] { "*.wav", "*.WAV" }, TryKeepPosition = true, ImageSizeW = 98, ImageSizeH = 145 };
             List<PlaylistFile> files = null;
             bool exists = false;
             thread.FileFetchFinished += (found, root, folderExists, keep, recursive) => { files = found; exists = folderExists; };
@@ -35,6 +35,8 @@ namespace Tests
             Assert.True(exists);
             Assert.Equal(new[] { "01 First", "02 Second", "03 Third" }, files.Select(f => f.SongTitle));
             Assert.Equal(new[] { true, false, true }, files.Select(f => f.FirstAlbumFile));
+            Assert.Equal(new[] { "Artist - Album One - 01 First.wav", "Other - 03 Third.wav" }, new[] { files[0].Title, files[2].Title });
+            Assert.Equal(new[] { "Artist - Album One", "Other" }, new[] { files[0].AlbumTitle, files[2].AlbumTitle });
             Assert.Equal(new System.Drawing.Size(98, 145), files[0].AlbumThumbImage.Size);
             Assert.Null(files[2].AlbumThumbImage);
 
@@ -63,6 +65,7 @@ namespace Tests
                     var missing = (TabButton)window.List.Tabs.Controls[1];
                     window.List.LoadPlaylistByTabButton(missing, false, false);
                     Assert.True(Ui.WaitFor(() => Ui.Get<bool>(missing, "notExists")));
+                    Assert.False(Ui.Get<bool>(missing, "refreshing"));
                     Assert.Empty(window.Files);
                 }
             });
@@ -111,6 +114,9 @@ namespace Tests
             string second = Music.Library();
             string dropped = Music.Library();
             Music.UsePlaylists(first, second);
+            List<PlaylistData> playlists = SettingsBL.GetPlaylists();
+            playlists[1].AllowSearch = false;
+            SettingsBL.SavePlaylists(playlists);
             Ui.Run(() =>
             {
                 using (var window = new QPlayerWindow())
@@ -128,6 +134,7 @@ namespace Tests
                     DropOnTab((TabButton)tabs.Controls[1], new DataObject(tabs.Controls[0]));
                     Assert.Equal(new[] { Path.GetFileName(second), "Renamed" }, TabNames(window));
                     Assert.Equal(new[] { second, first }, SettingsBL.GetPlaylists().Select(p => p.Folder));
+                    Assert.Equal(new[] { false, true }, SettingsBL.GetPlaylists().Select(p => p.AllowSearch));
 
                     DropOnTab((TabButton)tabs.Controls[0], new DataObject(DataFormats.FileDrop, new[] { dropped }));
                     Assert.Equal(3, tabs.Controls.Count);
@@ -241,8 +248,8 @@ namespace Tests
                     Assert.Equal(0, window.List.listBoxPlaylist.SelectedIndex);
                     Ui.Call(window.List, "textBoxSearch_KeyDown", search, new KeyEventArgs(Keys.F3));
                     Assert.Equal(1, window.List.listBoxPlaylist.SelectedIndex);
-                    search.Text = "third";
-                    Ui.Call(window.List, "textBoxSearch_KeyDown", search, new KeyEventArgs(Keys.D));
+                    search.Text = "ot";
+                    Ui.Call(window.List, "textBoxSearch_KeyDown", search, new KeyEventArgs(Keys.T));
                     Assert.Equal(window.IndexOf("03 Third.wav"), window.List.listBoxPlaylist.SelectedIndex);
                 }
             });

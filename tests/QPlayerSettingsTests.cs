@@ -30,7 +30,6 @@ namespace Tests
 
                     window.List.LoadPlaylistByTabButton((TabButton)window.List.Tabs.Controls[1], false, false);
                     Assert.True(Ui.WaitFor(() => Ui.Get<List<string>>(window.List, "playlistDataSourceKeys").Contains(other)));
-                    window.List.LoadPlaylistByTabButton((TabButton)window.List.Tabs.Controls[0], false, false);
                     Ui.AnswerDialogs(DialogResult.OK, dialog =>
                     {
                         Ui.Get<Button[]>(dialog, "colorButtons")[3].BackColor = Color.Orange;
@@ -47,6 +46,8 @@ namespace Tests
                     Assert.Equal(Color.Red, Ui.Get<Color>(window.List.Tabs.Controls[0], "borderColor"));
                     Assert.Equal(new[] { music }, SettingsBL.GetPlaylists().Select(p => p.Folder));
                     Assert.Single(window.List.Tabs.Controls);
+                    Assert.Same(window.List.Tabs.Controls[0], window.List.SelectedTab);
+                    Assert.True(Ui.WaitFor(() => window.Files.Length == 3 && window.Files[0].RootFolder == music));
                     Assert.DoesNotContain(other, Ui.Get<List<string>>(window.List, "playlistDataSourceKeys"));
                 }
             });
@@ -110,10 +111,10 @@ namespace Tests
         public void TheVersionCheckComparesTheServedVersionAndNeedsTheServerAndTheUpdater()
         {
             string file, reason;
-            using (new UpdateServer("1.0.1"))
+            using (new UpdateServer("1.0.0.1"))
             {
                 Assert.True(AppdateBL.IsNewVersionAvailable("QPlayer", out file, out reason));
-                Assert.Equal("http://updates.example/update/qplayer/1.0.1.update", file);
+                Assert.Equal("http://updates.example/update/qplayer/1.0.0.1.update", file);
             }
             foreach (string version in new[] { "1.0.0", "0.9", "1" })
             {

@@ -13,7 +13,7 @@ namespace Tests
         private static string[] Lines(frmMain form, string box)
         {
             return Ui.Get<RichTextBox>(form, box).Text.Split('\n')
-                .Select(l => l.TrimEnd('\r').Replace('\\', '/').TrimStart('/')).Where(l => l != "").ToArray();
+                .Select(l => l.TrimEnd('\r').Replace('\\', '/')).Where(l => l != "").ToArray();
         }
 
         private static string MusicFolder()
@@ -226,11 +226,31 @@ namespace Tests
         }
 
         [Fact]
+        public void FixMp3NamingWorksOnTheNamesOwnStartAndApplyRenamesInSubFolders()
+        {
+            string folder = Ui.TempFolder();
+            Ui.WriteFile(folder, "(05)-Top.mp3");
+            Ui.WriteFile(folder, "sub/(03)-Sub.mp3");
+            Ui.Run(() =>
+            {
+                frmMain form = Open(folder);
+                DoubleClickAvailable(form, ListBoxOperationRow.OperationItemType.FixMp3Naming);
+                Assert.Contains("05 - Top.mp3", Lines(form, "richTextBoxFileListAfter"));
+                Ui.Call(form, "buttonApply_Click", null, EventArgs.Empty);
+                Assert.True(File.Exists(Path.Combine(folder, "05 - Top.mp3")));
+                Assert.True(File.Exists(Path.Combine(folder, "sub", "(03) - Sub.mp3")));
+                form.Close();
+            });
+        }
+
+        [Fact]
         public void UpdateCheckComparesTheServedVersionWithTheProgramsVersion()
         {
             const string url = "http://updates.example/mfastren/update.txt";
             int major = int.Parse(Application.ProductVersion.Split('.')[0]);
             using (new UpdateServer((major + 1) + ".0"))
+                Assert.True(CheckForUpdate.IsNewVersionAvailable(url));
+            using (new UpdateServer("1.0.0.1"))
                 Assert.True(CheckForUpdate.IsNewVersionAvailable(url));
             foreach (string version in new[] { Application.ProductVersion, (major - 1) + ".9", major.ToString() })
             {

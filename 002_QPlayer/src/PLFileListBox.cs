@@ -69,6 +69,7 @@ namespace WelsaRio
             searchThread.Name = "QPlayer search playlist files thread";
             searchThread.Start();
 
+            playListButtonAbortSearch.Location = playListButtonSearch.Location; // Mono does not anchor a hidden control
             playListButtonSearch.Visible = false;
             playListButtonAbortSearch.Visible = true;
         }

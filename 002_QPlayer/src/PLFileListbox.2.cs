@@ -936,7 +936,7 @@ namespace WelsaRio
         {
             PlaylistFile f = (PlaylistFile)listBoxPlaylist.Items[e.Index];
 
-            if (lastRootFolder != f.RootFolder)
+            if (lastRootFolder != f.RootFolder && GetTabButtonByFolder(f.RootFolder) != null) // Mono measures again the items of a removed playlist
             {
                 lastBrowseMethod = GetTabButtonByFolder(f.RootFolder).playlistData.BrowseMethod;
                 lastRootFolder = f.RootFolder;

@@ -266,9 +266,9 @@ namespace mFastRen
                 try
                 {
                     this.ReadingDirectory = true;
-                    if (!folder.EndsWith(@"\"))
+                    if (!folder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                     {
-                        folder = folder + @"\";
+                        folder = folder + System.IO.Path.DirectorySeparatorChar;
                     }
                     this.currentFolder = this.textBoxDirectory.Text = folder;
                     this.richTextBoxFileListBefore.Text = string.Empty;

@@ -202,7 +202,8 @@ namespace WelsaRio
                 Hide();
             }
             var currentProcess = System.Diagnostics.Process.GetCurrentProcess();
-            currentProcess.PriorityClass = System.Diagnostics.ProcessPriorityClass.High;
+            try { currentProcess.PriorityClass = System.Diagnostics.ProcessPriorityClass.High; }
+            catch (System.ComponentModel.Win32Exception ex) { Logging.Log(ex.ToString()); }
             ResizeBegin += frmMain_ResizeBegin;
             ResizeEnd += frmMain_ResizeEnd;
             player1.TitleChanged += player1_TitleChanged;

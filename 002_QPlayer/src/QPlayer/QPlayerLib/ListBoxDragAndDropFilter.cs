@@ -19,10 +19,12 @@ namespace WelsaRio
     private readonly ListBox listBox;
     private readonly string id = Guid.NewGuid().ToString();
     private Rectangle dragBox = Rectangle.Empty;
+    private int[] draggedIndices;
 
     public ListBoxDragAndDropFilter(ListBox listBox)
     {
       this.listBox = listBox;
+      listBox.MouseMove += listBox_MouseMove;
     }
 
     public bool IsDragAndDropDataMatch(IDataObject data)
@@ -49,9 +51,24 @@ namespace WelsaRio
         dragBox = Rectangle.Empty;
         var data = new DataObject(DataFormats.FileDrop, listBox.SelectedItems.Cast<PlaylistFile>().Select(pf => pf.Path).ToArray());
         data.SetData(DragSourceFormat, id);
+        draggedIndices = listBox.SelectedIndices.Cast<int>().ToArray();
         listBox.DoDragDrop(data, DragDropEffects.Copy | DragDropEffects.Move);
+        draggedIndices = null;
       }
       return false;
+    }
+
+    /// <summary>
+    /// Mono's ListBox goes on selecting under the mouse while its items are dragged: what is dragged stays selected.
+    /// </summary>
+    private void listBox_MouseMove(object sender, MouseEventArgs e)
+    {
+      if (draggedIndices != null && !listBox.SelectedIndices.Cast<int>().SequenceEqual(draggedIndices))
+      {
+        listBox.ClearSelected();
+        foreach (int index in draggedIndices)
+          listBox.SetSelected(index, true);
+      }
     }
   }
 }

@@ -77,9 +77,10 @@ namespace WelsaRio
           Info = rtfData.Trim();
         }
 
-        Title = hasQlr ? path.Substring(root.Length).Replace("\\", " - ") + " (L)" : path.Substring(root.Length).Replace("\\", " - ");
+        string relativePath = path.Substring(root.Length).TrimStart('/').Replace('/', '\\'); // Mono: "<root>\/<rest>"
+        Title = hasQlr ? relativePath.Replace("\\", " - ") + " (L)" : relativePath.Replace("\\", " - ");
 
-        AlbumTitle = path.Substring(root.Length).Replace("\\", " - ").Replace(System.IO.Path.GetFileName(path), string.Empty).TrimEnd(' ', '-');
+        AlbumTitle = relativePath.Replace("\\", " - ").Replace(System.IO.Path.GetFileName(path), string.Empty).TrimEnd(' ', '-');
         if (string.IsNullOrEmpty(AlbumTitle))
           AlbumTitle = "Unknown";
 

@@ -344,7 +344,7 @@ namespace WelsaRio
                 }
             }
 
-            if (selectedTabButton == null)
+            if (selectedTabButton == null || GetTabButtonByFolder(selectedTabButton.playlistData.Folder) == null)
             {
                 if (selectTabFolder != string.Empty && selectApplied != false)
                 {
@@ -482,6 +482,7 @@ namespace WelsaRio
             PlaylistData.BROWSEMETHOD tmpBrowseMethod = playlists[indexFrom].BrowseMethod;
             int tmpLastFirstVisibleIndex = playlists[indexFrom].LastFirstVisibleIndex;
             int tmpLastSelectedIndex = playlists[indexFrom].LastSelectedIndex;
+            bool tmpAllowSearch = playlists[indexFrom].AllowSearch;
 
             playlists[indexFrom].Name = playlists[indexTo].Name;
             playlists[indexFrom].Folder = playlists[indexTo].Folder;
@@ -489,6 +490,7 @@ namespace WelsaRio
             playlists[indexFrom].BrowseMethod = playlists[indexTo].BrowseMethod;
             playlists[indexFrom].LastFirstVisibleIndex = playlists[indexTo].LastFirstVisibleIndex;
             playlists[indexFrom].LastSelectedIndex = playlists[indexTo].LastSelectedIndex;
+            playlists[indexFrom].AllowSearch = playlists[indexTo].AllowSearch;
 
             playlists[indexTo].Name = tmpName;
             playlists[indexTo].Folder = tmpFolder;
@@ -496,6 +498,7 @@ namespace WelsaRio
             playlists[indexTo].BrowseMethod = tmpBrowseMethod;
             playlists[indexTo].LastFirstVisibleIndex = tmpLastFirstVisibleIndex;
             playlists[indexTo].LastSelectedIndex = tmpLastSelectedIndex;
+            playlists[indexTo].AllowSearch = tmpAllowSearch;
 
             tabControl1.Controls[indexFrom].Tag = tabControl1.Controls[indexFrom].Text = playlists[indexFrom].Name;
             tabControl1.Controls[indexTo].Tag = tabControl1.Controls[indexTo].Text = playlists[indexTo].Name;
