@@ -210,6 +210,41 @@ namespace Tests
         }
     }
 
+    /// <summary>Serves one file over https on this machine, with a certificate of its own that the test run accepts.</summary>
+    internal sealed class SecureWebFile : IDisposable
+    {
+        private readonly Process process;
+        public readonly string Url;
+
+        public SecureWebFile(string name, string text)
+        {
+            string folder = Ui.TempFolder();
+            File.WriteAllText(Path.Combine(folder, name), text);
+            Process.Start(new ProcessStartInfo("openssl", "req -x509 -newkey rsa:2048 -nodes -subj /CN=127.0.0.1 -days 1 -keyout key.pem -out cert.pem")
+            {
+                WorkingDirectory = folder,
+                UseShellExecute = false,
+                RedirectStandardError = true
+            }).WaitForExit();
+            int port = UpdateServer.FreePort();
+            File.WriteAllText(Path.Combine(folder, "serve.py"), "import http.server, ssl\n" +
+                "server = http.server.HTTPServer(('127.0.0.1', " + port + "), http.server.SimpleHTTPRequestHandler)\n" +
+                "context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)\ncontext.load_cert_chain('cert.pem', 'key.pem')\n" +
+                "server.socket = context.wrap_socket(server.socket, server_side=True)\nserver.serve_forever()\n");
+            process = Process.Start(new ProcessStartInfo("python3", "serve.py") { WorkingDirectory = folder, UseShellExecute = false });
+            Assert.True(Ui.WaitFor(() => UpdateServer.CanConnect(port)), "the https server did not start");
+            ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => true;
+            Url = "https://127.0.0.1:" + port + "/" + name;
+        }
+
+        public void Dispose()
+        {
+            ServicePointManager.ServerCertificateValidationCallback = null;
+            process.Kill();
+            process.WaitForExit();
+        }
+    }
+
     /// <summary>The update and error-report server stand-in (stubs/updates/server.py), as the programs' proxy.</summary>
     internal sealed class UpdateServer : IDisposable
     {
@@ -247,7 +282,7 @@ namespace Tests
             return port;
         }
 
-        private static bool CanConnect(int port)
+        public static bool CanConnect(int port)
         {
             try
             {

@@ -140,6 +140,11 @@ namespace Tests
                     window.Memory.Items.Clear();
                     Ui.Call(window.List, "playListButtonMemoryListLoad_Click", null, EventArgs.Empty);
                     Assert.Equal(new[] { "02 Second.wav", "03 Third.wav", "03 Third.wav" }, MemoryNames(window));
+                    string sibling = Path.Combine(music, "Arti", "sibling.m3u");
+                    Directory.CreateDirectory(Path.GetDirectoryName(sibling));
+                    Ui.AnswerDialogs(DialogResult.OK, TestHome.FileDialogAnswer(sibling));
+                    Ui.Call(window.List, "playListButtonMemoryListSave_Click", null, EventArgs.Empty);
+                    Assert.Equal(Path.Combine(music, "Artist", "Album One", "02 Second.wav"), File.ReadAllLines(sibling)[0]);
                 }
             });
             Assert.Equal(3, Settings.Default.MemoryListFiles.Count);
@@ -381,14 +386,17 @@ namespace Tests
                         Assert.Equal(new Size(75, 75), image.Size);
                     Assert.True(Ui.WaitFor(() => window.Files.Single(f => f.Path.EndsWith("03 Third.wav")).AlbumThumbImage != null));
 
-                    File.Delete(thumb);
-                    album = list.GetItemRectangle(window.IndexOf("03 Third.wav"));
-                    using (var web = new WebFile("cover.png", File.ReadAllBytes(picture)))
+                    foreach (string link in new[] { "cover.png", "notes.txt" })
                     {
-                        drop = Drop(list, new DataObject(DataFormats.Text, web.Url), new Point(album.Left + 20, album.Top + 20));
-                        Ui.Call(window.List, "listBoxPlaylist_DragDrop", list, drop);
+                        File.Delete(thumb);
+                        album = list.GetItemRectangle(window.IndexOf("03 Third.wav"));
+                        using (var web = new WebFile(link, File.ReadAllBytes(picture)))
+                        {
+                            drop = Drop(list, new DataObject(DataFormats.Text, web.Url), new Point(album.Left + 20, album.Top + 20));
+                            Ui.Call(window.List, "listBoxPlaylist_DragDrop", list, drop);
+                        }
+                        Assert.Equal(link.EndsWith(".png"), File.Exists(thumb));
                     }
-                    Assert.True(File.Exists(thumb));
                 }
             });
         }

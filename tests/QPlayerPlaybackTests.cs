@@ -89,6 +89,13 @@ namespace Tests
                         window.Player.BANext(false);
                         Assert.NotEqual("02 Second.wav", window.Playing);
                     }
+                    PlaylistFile second = window.Files[window.IndexOf("02 Second.wav")];
+                    window.PlayFromList("02 Second.wav");
+                    window.Memory.Items.Add(second);
+                    window.Memory.Items.Add(second);
+                    window.Memory.SelectedIndex = 0;
+                    window.Player.BANext(false);
+                    Assert.Equal("02 Second.wav", window.Playing);
                     Ui.Call(window.Player, "labelShuffle_Click", null, EventArgs.Empty);
                     Assert.EndsWith("Shuffle off", window.Title);
                     window.Player.BAStop();
@@ -192,7 +199,7 @@ namespace Tests
         public void LyricsShowEachLineInTheStatusLineAtItsTime()
         {
             string music = Music.Library();
-            File.WriteAllLines(Path.Combine(music, "Other", "03 Third.qlr"), new[] { "; lyrics", "00010First line#P", "00:02:5Second line" });
+            File.WriteAllLines(Path.Combine(music, "Other", "03 Third.qlr"), new[] { "; lyrics", "00010First line#P", "", "00:02:5Second line" });
             Ui.Run(() =>
             {
                 using (QPlayerWindow window = Open(music))
@@ -245,6 +252,17 @@ namespace Tests
                     Assert.Equal(url, Settings.Default.LastStreamUrl);
                     window.Player.BAStop();
 
+                    using (var playlist = new SecureWebFile("radio.m3u", url + "\n"))
+                    {
+                        Ui.AnswerDialogs(DialogResult.OK, dialog =>
+                        {
+                            if (dialog is frmInputBox input) input.textBoxInput.Text = playlist.Url;
+                        });
+                        Ui.Call(window.List, "menuItemOpenStream_Click", null, EventArgs.Empty);
+                    }
+                    Assert.True(window.Player.IsPlaying);
+                    window.Player.BAStop();
+
                     radio.Dispose();
                     window.Player.BAPlay(url);
                     Assert.False(window.Player.IsPlaying);
@@ -267,6 +285,13 @@ namespace Tests
                     Assert.Null(window.Playing);
                     window.PlayFromList("03 Third.wav");
                     Assert.Equal("03 Third.wav", window.Playing);
+                    window.Player.BAStop();
+
+                    string third = Path.Combine(music, "Other", "03 Third.wav");
+                    int stream = Bass.BASS_StreamCreateFile(third, 0, 0, 0);
+                    Bass.BASS_Free();
+                    Assert.True((bool)Ui.Call(window.Player, "ChannelPlay", stream, third, null));
+                    Assert.Equal(BASSActive.BASS_ACTIVE_PLAYING, Bass.BASS_ChannelIsActive(Ui.Get<int>(window.Player, "stream")));
                     window.Player.BAStop();
                 }
             });

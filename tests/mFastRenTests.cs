@@ -252,7 +252,7 @@ namespace Tests
                 Assert.True(CheckForUpdate.IsNewVersionAvailable(url));
             using (new UpdateServer("1.0.0.1"))
                 Assert.True(CheckForUpdate.IsNewVersionAvailable(url));
-            foreach (string version in new[] { Application.ProductVersion, (major - 1) + ".9", major.ToString() })
+            foreach (string version in new[] { Application.ProductVersion, (major - 1) + ".9", major.ToString(), (major + 1) + ".0beta" })
             {
                 using (new UpdateServer(version))
                     Assert.False(CheckForUpdate.IsNewVersionAvailable(url));
@@ -271,6 +271,7 @@ namespace Tests
         [InlineData(ListBoxOperationRow.OperationItemType.FixMp3Naming, "(01)-Track.mp3", "01 - Track.mp3")]
         [InlineData(ListBoxOperationRow.OperationItemType.FixMp3Naming, "1. Track.mp3", "01 - Track.mp3")]
         [InlineData(ListBoxOperationRow.OperationItemType.FixMp3Naming, "01 -- Track - Live.mp3", "01 - Track - Live.mp3")]
+        [InlineData(ListBoxOperationRow.OperationItemType.FixMp3Naming, "12ab", "12 - ab")]
         [InlineData(ListBoxOperationRow.OperationItemType.RemoveDoubleSpaces, "a    b", "a b")]
         [InlineData(ListBoxOperationRow.OperationItemType.RemoveSpecialChars, "a#b%c=d!e^f~g´h£", "abcdefg'h")]
         public void EachOperationRewritesANameByItsRule(ListBoxOperationRow.OperationItemType type, string name, string expected)
@@ -287,6 +288,8 @@ namespace Tests
             Assert.Equal("X-AB-aB", ToolsBL.DoTaskOperation(replace, "ab-AB-aB"));
             var empty = new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.Replace) { StringValue1 = "", StringValue2 = "X" };
             Assert.Equal("ab", ToolsBL.DoTaskOperation(empty, "ab"));
+            empty.Type = ListBoxOperationRow.OperationItemType.ReplaceCaseSensitive;
+            Assert.Equal("ab", ToolsBL.DoTaskOperation(empty, "ab"));
         }
 
         [Fact]
@@ -294,6 +297,7 @@ namespace Tests
         {
             Assert.Empty(ToolsBL.FindMostCommonWords(new[] { "01 - Only One.mp3" }));
             Assert.Empty(ToolsBL.FindMostCommonWords(new[] { "ab.mp3", "ab.mp3" }));
+            Assert.Empty(ToolsBL.FindMostCommonWords(new[] { "12a.mp3", "12b.mp3" }));
             Assert.Equal(new[] { " Same Name" }, ToolsBL.FindMostCommonWords(new[] { "01 - Same Name.mp3", "02 - Same Name.mp3" }));
         }
     }

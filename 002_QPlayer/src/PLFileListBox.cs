@@ -652,6 +652,12 @@ namespace WelsaRio
 
         private void playlistUpdateThread_FileFetchFinished(List<PlaylistFile> files, string rootFolder, bool folderExists, bool tryToKeepPosition, bool recursive)
         {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new PlaylistUpdateThread.FileFetchFinishedHandler(playlistUpdateThread_FileFetchFinished), files, rootFolder, folderExists, tryToKeepPosition, recursive);
+                return;
+            }
+
             if (playlistDataSourceKeys.Contains(rootFolder))
             {
                 playlistDataSourceCache.RemoveAt(playlistDataSourceKeys.IndexOf(rootFolder));

@@ -124,7 +124,7 @@ namespace WelsaRio
                 }
                 // move selection to next item if there is one
                 int firstSelectedIndex = GetFirstSelectedIndex(listBoxPlaylist);
-                if (listBoxPlaylist.SelectedIndices.Count == 1 && firstSelectedIndex > -1 && firstSelectedIndex < listBoxPlaylist.Items.Count - 2)
+                if (listBoxPlaylist.SelectedIndices.Count == 1 && firstSelectedIndex > -1 && firstSelectedIndex < listBoxPlaylist.Items.Count - 1)
                 {
                     listBoxPlaylist.ClearSelected();
                     listBoxPlaylist.SelectedIndex = firstSelectedIndex + 1;
@@ -282,7 +282,7 @@ namespace WelsaRio
                 string[] filenames = (string[])(e.Data.GetData(DataFormats.FileDrop));
                 string ext = Path.GetExtension(filenames[0]).ToLowerInvariant();
                 string types = ".jpg;.jpeg;.gif;.png;.bmp";
-                string filename = ((filenames.Length > 0) && (types.Contains(ext))) ? filenames[0] : "";
+                string filename = ((filenames.Length > 0) && (types.Split(';').Contains(ext))) ? filenames[0] : "";
 
                 if (!string.IsNullOrEmpty(filename))
                 {
@@ -342,8 +342,6 @@ namespace WelsaRio
                             PlaylistFile f = (PlaylistFile)listBoxPlaylist.Items[index];
                             string possibleAlbumThumbFilePath = Path.Combine(f.Directory, "album_thumb.jpg");
 
-                            if (File.Exists(possibleAlbumThumbFilePath))
-                                File.Delete(possibleAlbumThumbFilePath);
 
                             int imw;
                             int imh;
@@ -362,7 +360,13 @@ namespace WelsaRio
                                 imw = 75;
                                 imh = 75;
                             }
-                            DrawingBL.GetThumbnailImage(Image.FromFile(temp), imw, imh, false).Save(possibleAlbumThumbFilePath, ImageFormat.Jpeg);
+                            using (Image droppedImage = Image.FromFile(temp))
+                            using (Bitmap thumbnail = DrawingBL.GetThumbnailImage(droppedImage, imw, imh, false))
+                            {
+                                if (File.Exists(possibleAlbumThumbFilePath))
+                                    File.Delete(possibleAlbumThumbFilePath);
+                                thumbnail.Save(possibleAlbumThumbFilePath, ImageFormat.Jpeg);
+                            }
                             CopyListBoxSelectionDataToSelectedTabButton();
                             ReloadSelectedList(true, true);
 
@@ -388,12 +392,14 @@ namespace WelsaRio
 
                 try
                 {
-                    string strInternetFilePath = e.Data.GetData(DataFormats.Text).ToString().ToLowerInvariant();
+                    string strInternetFilePath = e.Data.GetData(DataFormats.Text).ToString();
+                    string lowerInternetFilePath = strInternetFilePath.ToLowerInvariant();
+                    e.Effect = DragDropEffects.None;
 
                     // if the file dropped onto the album art is an http link then show copy cursor
-                    if (strInternetFilePath.StartsWith("http://"))
+                    if (lowerInternetFilePath.StartsWith("http://"))
                     {
-                        if (strInternetFilePath.EndsWith(".jpg") || strInternetFilePath.EndsWith(".gif") || strInternetFilePath.EndsWith(".bmp") || strInternetFilePath.EndsWith(".png"))
+                        if (lowerInternetFilePath.EndsWith(".jpg") || lowerInternetFilePath.EndsWith(".gif") || lowerInternetFilePath.EndsWith(".bmp") || lowerInternetFilePath.EndsWith(".png"))
                         {
 
                             e.Effect = DragDropEffects.Copy;
@@ -401,13 +407,13 @@ namespace WelsaRio
 
                         }
                     }
+                    if (e.Effect != DragDropEffects.Copy)
+                        return;
 
                     string temp = WebHelperBL.DownloadFileToTemporaryPath(strInternetFilePath);
                     PlaylistFile f = (PlaylistFile)listBoxPlaylist.Items[index];
                     string possibleAlbumThumbFilePath = Path.Combine(f.Directory, "album_thumb.jpg");
 
-                    if (File.Exists(possibleAlbumThumbFilePath))
-                        File.Delete(possibleAlbumThumbFilePath);
 
 
                     int imw;
@@ -427,7 +433,13 @@ namespace WelsaRio
                         imw = 75;
                         imh = 75;
                     }
-                    DrawingBL.GetThumbnailImage(Image.FromFile(temp), imw, imh, false).Save(possibleAlbumThumbFilePath, ImageFormat.Jpeg);
+                    using (Image droppedImage = Image.FromFile(temp))
+                    using (Bitmap thumbnail = DrawingBL.GetThumbnailImage(droppedImage, imw, imh, false))
+                    {
+                        if (File.Exists(possibleAlbumThumbFilePath))
+                            File.Delete(possibleAlbumThumbFilePath);
+                        thumbnail.Save(possibleAlbumThumbFilePath, ImageFormat.Jpeg);
+                    }
                     CopyListBoxSelectionDataToSelectedTabButton();
                     ReloadSelectedList(true, true);
 
@@ -443,7 +455,7 @@ namespace WelsaRio
                 string[] filenames = (string[])(e.Data.GetData(DataFormats.FileDrop));
                 string ext = Path.GetExtension(filenames[0]).ToLowerInvariant();
                 string types = ".jpg;.jpeg;.gif;.png;.bmp";
-                string filename = ((filenames.Length > 0) && (types.Contains(ext))) ? filenames[0] : "";
+                string filename = ((filenames.Length > 0) && (types.Split(';').Contains(ext))) ? filenames[0] : "";
 
                 if (!string.IsNullOrEmpty(filename) && (e.AllowedEffect & DragDropEffects.Copy) == DragDropEffects.Copy)
                 {
@@ -455,8 +467,6 @@ namespace WelsaRio
                     PlaylistFile f = (PlaylistFile)listBoxPlaylist.Items[index];
                     string possibleAlbumThumbFilePath = Path.Combine(f.Directory, "album_thumb.jpg");
 
-                    if (File.Exists(possibleAlbumThumbFilePath))
-                        File.Delete(possibleAlbumThumbFilePath);
 
                     int imw;
                     int imh;
@@ -477,7 +487,13 @@ namespace WelsaRio
                     }
                     try
                     {
-                        DrawingBL.GetThumbnailImage(Image.FromFile(filename), imw, imh, false).Save(possibleAlbumThumbFilePath, ImageFormat.Jpeg);
+                        using (Image droppedImage = Image.FromFile(filename))
+                        using (Bitmap thumbnail = DrawingBL.GetThumbnailImage(droppedImage, imw, imh, false))
+                        {
+                            if (File.Exists(possibleAlbumThumbFilePath))
+                                File.Delete(possibleAlbumThumbFilePath);
+                            thumbnail.Save(possibleAlbumThumbFilePath, ImageFormat.Jpeg);
+                        }
                         CopyListBoxSelectionDataToSelectedTabButton();
                         ReloadSelectedList(true, true);
                     }
@@ -710,7 +726,7 @@ namespace WelsaRio
                     {
                         try
                         {
-                            string[] files2 = Directory.GetFiles(filename1, "*.*", SearchOption.AllDirectories);
+                            string[] files2 = PlaylistUpdateThread.GetFiles(filename1, "*.*");
                             foreach (string filename2 in files2)
                             {
                                 if (Common.IsPlayableFiletype(filename2))
@@ -739,6 +755,7 @@ namespace WelsaRio
                 {
                     PlaylistFile f = new PlaylistFile(filename1, Common.GetPlaylistRootFolderForFile(filename1));
                     listBoxMemory.Items.Add(f);
+                    countAdded++;
                 }
             }
             DoMemoryListAddEffect(countAdded.ToString() + "file(s) / " + DateTime.Now.ToString("HH:mm:ss"));
@@ -894,7 +911,10 @@ namespace WelsaRio
             e.Graphics.DrawLine(dpen, this.splitContainer1.SplitterRectangle.Left, this.splitContainer1.SplitterRectangle.Top + 1, this.splitContainer1.SplitterRectangle.Left, this.splitContainer1.SplitterRectangle.Bottom);
             StringFormat frmt = new StringFormat();
             frmt.FormatFlags = StringFormatFlags.DirectionVertical;
-            e.Graphics.DrawString(" :: MemoryList :: ", this.splitContainer1.Font, new System.Drawing.SolidBrush(this.splitContainer1.ForeColor), this.splitContainer1.SplitterRectangle.Left - 1, this.splitContainer1.SplitterRectangle.Top + 25, frmt);
+            using (SolidBrush textBrush = new System.Drawing.SolidBrush(this.splitContainer1.ForeColor))
+                e.Graphics.DrawString(" :: MemoryList :: ", this.splitContainer1.Font, textBrush, this.splitContainer1.SplitterRectangle.Left - 1, this.splitContainer1.SplitterRectangle.Top + 25, frmt);
+            frmt.Dispose();
+            dpen.Dispose();
         }
 
         private void splitContainer1_MouseUp(object sender, MouseEventArgs e)
@@ -920,6 +940,8 @@ namespace WelsaRio
             StringFormat frmt = new StringFormat();
 
             e.Graphics.DrawString(" :: Info :: ", this.splitContainer2.Font, this.playlistSecondaryForeColorBrush, this.splitContainer2.SplitterRectangle.Left + 2, this.splitContainer2.SplitterRectangle.Top, frmt);
+            frmt.Dispose();
+            dpen.Dispose();
         }
 
         private void splitContainer2_MouseUp(object sender, MouseEventArgs e)

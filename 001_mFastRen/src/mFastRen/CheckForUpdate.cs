@@ -79,6 +79,10 @@ namespace mFastRen
             {
                 return false;
             }
+            catch (FormatException)
+            {
+                return false;
+            }
             return false;
         }
 

@@ -15,7 +15,7 @@ namespace mFastRen
                 case ListBoxOperationRow.OperationItemType.Replace:
                     return ReplaceString(line, item.StringValue1, item.StringValue2);
                 case ListBoxOperationRow.OperationItemType.ReplaceCaseSensitive:
-                    return line.Replace(item.StringValue1, item.StringValue2);
+                    return string.IsNullOrEmpty(item.StringValue1) ? line : line.Replace(item.StringValue1, item.StringValue2);
                 case ListBoxOperationRow.OperationItemType.ReplaceUnderscoresWithSpaces:
                     return line.Replace("_", " ");
                 case ListBoxOperationRow.OperationItemType.Trim:
@@ -77,6 +77,10 @@ namespace mFastRen
                 lenght = 0;
 
             }
+            if (lenght > 3)
+            {
+                wordList.Add(file1.Substring(maxIndex - lenght, lenght));
+            }
 
             return wordList.ToArray();
         }
@@ -97,7 +101,7 @@ namespace mFastRen
             //'01 -data' --> '01 - data'
             char[] endChars = new char[] {'.', '-', ' ', ',', ')', ']', '}', '_'};
             int i = 2;
-            for (; file.Substring(i, 1).IndexOfAny(endChars) > -1; i++)
+            for (; i < file.Length && file.Substring(i, 1).IndexOfAny(endChars) > -1; i++)
             { }
             if (i > 2)
             {
@@ -119,11 +123,11 @@ namespace mFastRen
                 return file;
             if (file.Substring(0, 1).IndexOfAny(startBarricades) > -1)
             {
-                if (file.Substring(2, 1).IndexOfAny(endBarricades) > -1)
+                if (file.Length > 2 && file.Substring(2, 1).IndexOfAny(endBarricades) > -1)
                 {
                     file = file.Length > 2 ? file.Substring(1, 1) + file.Substring(3) : file.Substring(1, 1);
                 }
-                else if (file.Substring(3, 1).IndexOfAny(endBarricades) > -1)
+                else if (file.Length > 3 && file.Substring(3, 1).IndexOfAny(endBarricades) > -1)
                 {
                     file = file.Length > 3 ? file.Substring(1, 2) + file.Substring(4) : file.Substring(1, 2);
                 }
@@ -156,15 +160,15 @@ namespace mFastRen
         private static string FixLineSpaces(string file)
         {
             //remove spaces after dashes
-            while (file.IndexOf("- ") > 0)
+            while (file.IndexOf("- ") > -1)
                 file = file.Replace("- ", "-");
 
             //remove spaces before dashes
-            while (file.IndexOf(" -") > 0)
+            while (file.IndexOf(" -") > -1)
                 file = file.Replace(" -", "-");
 
             //replace multipledashes -> 'data------5'.
-            while (file.IndexOf("--") > 0)
+            while (file.IndexOf("--") > -1)
                 file = file.Replace("--", "-");
 
             //add spaces
@@ -344,11 +348,11 @@ namespace mFastRen
             
             //01 - data
             if (char.IsNumber(file, 0) && char.IsNumber(file, 1) && char.IsNumber(file, 2))
-                file = file.Substring(3, 2) == " -" || file.Substring(3, 2) == ". " ? file.Substring(0, 3) + " - " + file.Substring(5) : file.Substring(0, 3) + " - " + file.Substring(3);
+                file = file.Substring(3).StartsWith(" -", StringComparison.Ordinal) || file.Substring(3).StartsWith(". ", StringComparison.Ordinal) ? file.Substring(0, 3) + " - " + file.Substring(5) : file.Substring(0, 3) + " - " + file.Substring(3);
             else if (char.IsNumber(file, 0) && char.IsNumber(file, 1))
-                file = file.Substring(2, 3) == " - " || file.Substring(2, 2) == " -" || file.Substring(2, 2) == ". " ? file.Substring(0, 2) + " - " + file.Substring(4) : file.Substring(0, 2) + " - " + file.Substring(2);
+                file = file.Substring(2).StartsWith(" - ", StringComparison.Ordinal) || file.Substring(2).StartsWith(" -", StringComparison.Ordinal) || file.Substring(2).StartsWith(". ", StringComparison.Ordinal) ? file.Substring(0, 2) + " - " + file.Substring(4) : file.Substring(0, 2) + " - " + file.Substring(2);
             else if (char.IsNumber(file, 0))
-                file = file.Substring(1, 2) == " -" || file.Substring(1, 2) == ". " ? "0" + file.Substring(0, 1) +  " - " + file.Substring(3) : "0" + file.Substring(0, 1) +  " - "+ file.Substring(1);
+                file = file.Substring(1).StartsWith(" -", StringComparison.Ordinal) || file.Substring(1).StartsWith(". ", StringComparison.Ordinal) ? "0" + file.Substring(0, 1) +  " - " + file.Substring(3) : "0" + file.Substring(0, 1) +  " - "+ file.Substring(1);
 
             return file;
 
@@ -372,7 +376,7 @@ namespace mFastRen
 
             if (char.IsNumber(file, 0) )
             {
-                if (char.IsPunctuation(file, 2) || char.IsSeparator(file, 2))
+                if (char.IsPunctuation(file, 1) || char.IsSeparator(file, 1))
                     return file.Substring(0, 1);
             }
 
@@ -382,11 +386,11 @@ namespace mFastRen
         private static string RemoveSongNumber(string file)
         {
             if (char.IsNumber(file, 0) && char.IsNumber(file, 1) && char.IsNumber(file, 2))
-                file = file.Substring(3, 2) == " -" || file.Substring(3, 2) == ". " ? file.Substring(5) : file.Substring(3);
+                file = file.Substring(3).StartsWith(" -", StringComparison.Ordinal) || file.Substring(3).StartsWith(". ", StringComparison.Ordinal) ? file.Substring(5) : file.Substring(3);
             else if (char.IsNumber(file, 0) && char.IsNumber(file, 1))
-                file = file.Substring(2, 3) == " - " || file.Substring(2, 2) == " -" || file.Substring(2, 2) == ". " ? file.Substring(4) : file.Substring(2);
+                file = file.Substring(2).StartsWith(" - ", StringComparison.Ordinal) || file.Substring(2).StartsWith(" -", StringComparison.Ordinal) || file.Substring(2).StartsWith(". ", StringComparison.Ordinal) ? file.Substring(4) : file.Substring(2);
             else if (char.IsNumber(file, 0))
-                file = file.Substring(1, 2) == " -" || file.Substring(1, 2) == ". " ? file.Substring(3) : file.Substring(1);
+                file = file.Substring(1).StartsWith(" -", StringComparison.Ordinal) || file.Substring(1).StartsWith(". ", StringComparison.Ordinal) ? file.Substring(3) : file.Substring(1);
 
             return file;
         }

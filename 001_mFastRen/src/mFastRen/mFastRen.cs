@@ -293,6 +293,10 @@ namespace mFastRen
                     }
                     this.buttonApply.Enabled = this.IsChanges();
                 }
+                catch (UnauthorizedAccessException exception)
+                {
+                    MessageBox.Show("Cannot read directory '" + folder + $"'. Exception:\r\n{exception.ToString()}", "mFastRen");
+                }
                 finally
                 {
                     this.ReadingDirectory = false;

@@ -51,7 +51,8 @@ namespace WelsaRio
         private void Slider_Paint(object sender, PaintEventArgs e)
         {
             e.Graphics.Clear(this.BackColor);
-            e.Graphics.DrawRectangle(new Pen(this.ForeColor), new Rectangle(0, 0, this.Width - 1, this.Height - 1));
+            using (Pen borderPen = new Pen(this.ForeColor))
+                e.Graphics.DrawRectangle(borderPen, new Rectangle(0, 0, this.Width - 1, this.Height - 1));
         }
 
         /// <summary>

@@ -114,7 +114,7 @@ namespace WelsaRio
                     {
                         try
                         {
-                            foreach (string file in Directory.GetFiles(pl.Folder, fileType, SearchOption.AllDirectories))
+                            foreach (string file in PlaylistUpdateThread.GetFiles(pl.Folder, fileType))
                             {
                                 if (numFiles >= 5000)
                                     break;

@@ -90,6 +90,7 @@ namespace WelsaRio
 					r = e.Bounds;
 					float albumypos = r.Top + 4 + (itemHeight / 2 - albumfont.SizeInPoints / 2f);
 					e.Graphics.DrawString(pf.AlbumTitle, albumfont, playlistForeColorBrush, new PointF(e.Bounds.Left + moviewidth + 10, albumypos));
+					albumfont.Dispose();
 				}
 
 				var sf = new StringFormat();
@@ -102,6 +103,7 @@ namespace WelsaRio
 				var layoutrect = new RectangleF(r3.Left + 5, ypos2, e.Bounds.Width - 20, listBoxPlaylist.Font.Height);
 				string songtitle = pf.SongTitle + IO.Path.GetExtension(pf.Path);
 				e.Graphics.DrawString(songtitle, listBoxPlaylist.Font, forebrush, layoutrect, sf);
+				sf.Dispose();
 			}
 			else
 			{
@@ -110,6 +112,7 @@ namespace WelsaRio
 					float yPos = !ismovie ? r.Top + 4 + (itemHeight / 2 - listBoxPlaylist.Font.SizeInPoints / 2f) : e.Bounds.Top + 4;
 					var albumfont = new Font(listBoxPlaylist.Font.FontFamily, listBoxPlaylist.Font.SizeInPoints + 1, FontStyle.Bold);
 					e.Graphics.DrawString(pf.AlbumTitle, albumfont, playlistForeColorBrush, new PointF(e.Bounds.Left + moviewidth + 10, yPos));
+					albumfont.Dispose();
 					if (ismovie)
 					{
 						yPos += listBoxPlaylist.Font.SizeInPoints + 10;
@@ -120,6 +123,8 @@ namespace WelsaRio
 						var height = ismusic ? 40 : 110;
 						var layoutrectangle = new RectangleF(e.Bounds.Left + moviewidth + 10, yPos, e.Bounds.Width - moviewidth - 5 - 30, height);
 						e.Graphics.DrawString(string.IsNullOrEmpty(pf.Info) ? "Created: " + pf.CreationTime + "\r\nSize: " + pf.FizeSize : pf.Info, infofont, playlistForeColorBrush, layoutrectangle, sf);
+						infofont.Dispose();
+						sf.Dispose();
 					}
 				}
 				float xPos = !ismovie ? e.Bounds.Left + 5 : e.Bounds.Left + 5 + moviewidth + 5;
@@ -136,9 +141,10 @@ namespace WelsaRio
 				if (pf.AlbumThumbImage != null) e.Graphics.DrawImage(pf.AlbumThumbImage, bounds);
 				else
 				{
-					e.Graphics.FillRectangle(new SolidBrush(PlaylistImageBackColor), bounds);
+					using (var imageBackBrush = new SolidBrush(PlaylistImageBackColor)) e.Graphics.FillRectangle(imageBackBrush, bounds);
 					var fFont = new Font(listBoxMemory.Font.FontFamily, 8);
 					e.Graphics.DrawString("No cover", fFont, playlistForeColorBrush, bounds, sfImageFont);
+					fFont.Dispose();
 				}
 		    
 				e.Graphics.DrawRectangle(playlistImageBorderLinePen, bounds);
@@ -175,9 +181,10 @@ namespace WelsaRio
 				if (pf.AlbumThumbImage != null) e.Graphics.DrawImage(pf.AlbumThumbImage, bounds);
 				else
 				{
-					e.Graphics.FillRectangle(new SolidBrush(PlaylistImageBackColor), bounds);
+					using (var imageBackBrush = new SolidBrush(PlaylistImageBackColor)) e.Graphics.FillRectangle(imageBackBrush, bounds);
 					var fFont = new Font(listBoxMemory.Font.FontFamily, 6);
 					e.Graphics.DrawString("No cover", fFont, playlistSecondaryForeColorBrush, bounds, sfImageFont);
+					fFont.Dispose();
 				}
 
 				e.Graphics.DrawRectangle(playlistImageBorderLinePen, bounds);
@@ -297,7 +304,9 @@ namespace WelsaRio
 		{
 			if (!isDirectory && Common.IsImageFiletype(path))
 			{
+					Image previewImage = splitContainer2.Panel2.BackgroundImage;
 					splitContainer2.Panel2.BackgroundImage = null;
+					if (previewImage != null) previewImage.Dispose();
 					splitContainer2.Panel2Collapsed = false;
 					splitContainer2.Panel2.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Zoom;
 					splitContainer2.Panel2.BackgroundImage = DrawingBL.GetThumbnailImage(path, splitContainer2.Panel2.Width, splitContainer2.Panel2.ClientRectangle.Height, true);
@@ -373,11 +382,12 @@ namespace WelsaRio
 			if (saveFileDialog1.ShowDialog() == DialogResult.OK)
 			{
 				string relativefolder = Path.GetDirectoryName(saveFileDialog1.FileName);
+				if (!relativefolder.EndsWith(Path.DirectorySeparatorChar.ToString())) relativefolder += Path.DirectorySeparatorChar;
 				using (StreamWriter sw = new StreamWriter(saveFileDialog1.FileName, false, Encoding.UTF8))
 				{
 					foreach (PlaylistFile pf in listBoxMemory.Items)
-						if (pf.Path.ToLowerInvariant().StartsWith(relativefolder.ToLowerInvariant()) && pf.Path.Length > relativefolder.Length + 1)
-							sw.WriteLine(pf.Path.Substring(relativefolder.Length + 1));
+						if (pf.Path.ToLowerInvariant().StartsWith(relativefolder.ToLowerInvariant()) && pf.Path.Length > relativefolder.Length)
+							sw.WriteLine(pf.Path.Substring(relativefolder.Length));
 						else
 							sw.WriteLine(pf.Path);
 				}

@@ -22,7 +22,7 @@ namespace QPlayer
             string mediaFolder = Path.GetDirectoryName(mediaFile);
             string mediaFileWithoutEx = Path.GetFileNameWithoutExtension(mediaFile);
 
-            string lyricFile = mediaFolder + "\\" + mediaFileWithoutEx + ".qlr";
+            string lyricFile = Path.Combine(mediaFolder, mediaFileWithoutEx + ".qlr");
 
             if (File.Exists(lyricFile))
             {
@@ -44,7 +44,7 @@ namespace QPlayer
                 {
                     lineNumber++;
                     string row = reader.ReadLine();
-                    if (!row.StartsWith(";"))
+                    if (!row.StartsWith(";") && row.Trim().Length > 0)
                     {
                         if (row.StartsWith("#V"))
                         {
@@ -88,7 +88,7 @@ namespace QPlayer
 
                                 lyricData.Add(new LyricData(dmillisec, lyricRow.Replace("#P", string.Empty)));
                             }
-                            catch (FormatException)
+                            catch (Exception ex) when (ex is FormatException || ex is ArgumentOutOfRangeException)
                             {
 
                                 throw new FormatException("Invalid lyric row:" + row + " at line: " + lineNumber);

@@ -266,11 +266,13 @@ namespace WelsaRio
                     }
                 }
             }
+            bool otherFileFound = false;
             for (int i = 0; i < lb.Items.Count; i++)
             {
                 this.shuffledListBoxIndexes[lb].Add(i);
+                otherFileFound |= !this.player1.filename.Equals(this.GetPlaylistFile(lb, i).Path, StringComparison.InvariantCultureIgnoreCase);
             }
-            return this.GetNextShuffledPlaylistId(lb);
+            return otherFileFound ? this.GetNextShuffledPlaylistId(lb) : 0;
         }
 
         private void TryToSetFirstSongOfAlbumToTopOfPlaylist()
@@ -339,6 +341,8 @@ namespace WelsaRio
 
         internal void UpdatePlaylistColors()
         {
+            this.playlistSeparatorLinePen.Dispose();
+            this.playlistImageBorderLinePen.Dispose();
             this.playlistSeparatorLinePen = new Pen(this.PlaylistSeparatorLineColor);
             this.playlistImageBorderLinePen = new Pen(this.PlaylistImageBorderColor);
             this.sfImageFont.Alignment = StringAlignment.Center;
@@ -352,6 +356,9 @@ namespace WelsaRio
             this.splitContainer1.Panel1.BackColor = this.PlaylistSecondaryBackColor;
             this.splitContainer1.Panel2.BackColor = this.PlaylistSecondaryBackColor;
             this.splitContainer1.Refresh();
+            this.playlistForeColorBrush.Dispose();
+            this.playlistSelectedForeColorBrush.Dispose();
+            this.playlistSecondaryForeColorBrush.Dispose();
             this.playlistForeColorBrush = new SolidBrush(this.PlaylistForeColor);
             this.playlistSelectedForeColorBrush = new SolidBrush(this.PlaylistBackColor);
             this.playlistSecondaryForeColorBrush = new SolidBrush(this.PlaylistSecondaryForeColor);
@@ -607,8 +614,10 @@ namespace WelsaRio
                 }
 
                 this.listBoxPlaylist.Refresh();
+                settings.Dispose();
                 return true;
             }
+            settings.Dispose();
             return false;
         }
 
@@ -924,7 +933,7 @@ namespace WelsaRio
             for (int i = this.GetFirstSelectedIndex(this.listBoxPlaylist); i >= 0; i--)
             {
                 PlaylistFile playlistFile = this.GetPlaylistFile(this.listBoxPlaylist, i);
-                if (!playlistFile.Directory.StartsWith(str))
+                if (!(playlistFile.Directory + Path.DirectorySeparatorChar).StartsWith(str + Path.DirectorySeparatorChar))
                 {
                     num = i + 1;
                     break;
@@ -934,7 +943,7 @@ namespace WelsaRio
             for (int j = num; j < this.listBoxPlaylist.Items.Count; j++)
             {
                 PlaylistFile item = (PlaylistFile)this.listBoxPlaylist.Items[j];
-                if (!item.Directory.StartsWith(str))
+                if (!(item.Directory + Path.DirectorySeparatorChar).StartsWith(str + Path.DirectorySeparatorChar))
                 {
                     break;
                 }

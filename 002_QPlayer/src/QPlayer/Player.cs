@@ -639,7 +639,7 @@ namespace WelsaRio {
                     return true;
                 }
                 er = Bass.BASS_ErrorGetCode();
-                if (this.InitDevice(true) && Bass.BASS_ChannelPlay(streamNew, false)) {
+                if (this.InitDevice(true) && (streamNew = this.OpenStream(path)) != 0 && Bass.BASS_ChannelSetAttribute(streamNew, BASSAttribute.BASS_ATTRIB_VOL, this.IsMuted ? 0f : this.volume) && Bass.BASS_ChannelPlay(streamNew, false)) {
                     er = BASSError.BASS_OK;
                     this.endOfStreamSended = false;
                     return true;
@@ -701,6 +701,7 @@ namespace WelsaRio {
                     }
                     while (start.AddSeconds(10.0) >= DateTime.Now);
                 }
+                Bass.BASS_StreamFree(streamNew);
                 MessageBox.Show("Cannot open stream.", "QPlayer");
                 return 0;
             }
@@ -956,6 +957,7 @@ namespace WelsaRio {
 
         private void DrawSpectrumPicture() {
             if ((this.pictureBox1 != null) && this.pictureBox1.Visible) {
+                Image lastSpectrumImage = this.pictureBox1.Image;
                 switch (this.spectrumId) {
                     case 0:
                         this.pictureBox1.Image = this._vis.CreateSpectrumLinePeak(this.stream, this.pictureBox1.ClientRectangle.Width, this.pictureBox1.ClientRectangle.Height, Color.FromArgb(120, 120, 120), Color.FromArgb(180, 180, 180), Color.FromArgb(150, 150, 150), Color.FromArgb(0, 0, 0), 2, 1, 1, 10, false, true, false);
@@ -974,6 +976,9 @@ namespace WelsaRio {
                             this.pictureBox1.Image = null;
                         }
                         break;
+                }
+                if (lastSpectrumImage != null && lastSpectrumImage != this.pictureBox1.Image) {
+                    lastSpectrumImage.Dispose();
                 }
             }
         }

@@ -51,6 +51,7 @@ namespace QPlayer
       {
         MessageBox.Show("You must install .net framework 3.5 to use QPlayer.", "QPlayer");
         Application.Exit();
+        return;
       }
 
       // check running instance

@@ -15,6 +15,8 @@ namespace WelsaRio
             RegistryKey rkKompDesktop = rkControlPanel.OpenSubKey("Desktop");
 
             string sWallpaper = Convert.ToString(rkKompDesktop.GetValue("Wallpaper"));
+            rkKompDesktop.Close();
+            rkControlPanel.Close();
             if (!File.Exists(sWallpaper))
             {
                 return Color.Blue;//Default
@@ -38,6 +40,7 @@ namespace WelsaRio
                     }
                 }
             }
+            bitmapWallpaper.Dispose();
             int topcount = 0;
             int topcountcolor = 0;
             foreach (int key in bitmapColors.Keys)

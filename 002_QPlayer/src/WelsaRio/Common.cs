@@ -85,7 +85,7 @@ namespace WelsaRio
                 string content = string.Empty;
                 bool isLocalFile = false;
 
-                if (path.ToLowerInvariant().StartsWith("http://"))
+                if (path.ToLowerInvariant().StartsWith("http://") || path.ToLowerInvariant().StartsWith("https://"))
                 {
                     WebRequest req = WebRequest.Create(path);
                     req.Timeout = 10000;
@@ -350,6 +350,7 @@ namespace WelsaRio
             catch (Exception e) { 
                 MessageBox.Show("Error: " + e.Message, "QPlayer"); 
             }
+            process.Dispose();
             return "Process started:" + process.StartInfo.FileName + " " + process.StartInfo.Arguments;
         }
 

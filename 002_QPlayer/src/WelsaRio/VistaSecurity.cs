@@ -40,7 +40,8 @@ namespace WelsaRio
         {
             bool selected = (e.State & DrawItemState.Selected) == DrawItemState.Selected;
             e.DrawBackground();
-            e.Graphics.DrawIcon(new Icon(SystemIcons.Shield, 16, 16), e.Bounds.Left + 2, e.Bounds.Top + (e.Bounds.Height - 16) / 2);
+            using (Icon shield = new Icon(SystemIcons.Shield, 16, 16))
+                e.Graphics.DrawIcon(shield, e.Bounds.Left + 2, e.Bounds.Top + (e.Bounds.Height - 16) / 2);
             TextRenderer.DrawText(e.Graphics, ((MenuItem)sender).Text, SystemInformation.MenuFont, new Rectangle(e.Bounds.Left + 22, e.Bounds.Top, e.Bounds.Width - 22, e.Bounds.Height),
                 selected ? SystemColors.HighlightText : SystemColors.MenuText, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
         }

@@ -24,7 +24,7 @@ namespace WelsaRio
 
                     try
                     {
-                        foreach (string f in Directory.GetFiles(rootFolder, "*.*", option))
+                        foreach (string f in recursive ? PlaylistUpdateThread.GetFiles(rootFolder, "*.*") : Directory.GetFiles(rootFolder, "*.*", option))
                         {
                             string ext = Path.GetExtension(f).ToLowerInvariant();
 

@@ -427,9 +427,9 @@ namespace WelsaRio
                             Directory.Delete(strSourceDir, true);
                         }
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        throw e;
+                        throw;
                     }
                 }
             }
@@ -942,6 +942,7 @@ namespace WelsaRio
 
                 OpenStream(frm.textBoxInput.Text);
             }
+            frm.Dispose();
         }
 
         private void OpenStream(string url)

@@ -115,6 +115,7 @@ namespace WelsaRio
             typeBuffer = string.Empty;
             messageBuffer = string.Empty;
             typeCreated = false;
+            bufferCreated = DateTime.Now.AddDays(-1);
           }
         }
       }

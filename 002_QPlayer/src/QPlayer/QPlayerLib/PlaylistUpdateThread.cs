@@ -58,11 +58,12 @@ namespace WelsaRio
       }
     }
 
-    private static string[] GetFiles(string folder, string fileType)
+    /// <summary>The files of a folder and its sub-folders; a sub-folder that cannot be read is left out on its own.</summary>
+    internal static string[] GetFiles(string folder, string fileType)
     {
       try
       {
-        return Directory.GetFiles(folder, fileType, SearchOption.AllDirectories);
+        return Directory.GetFiles(folder, fileType).Concat(Directory.GetDirectories(folder).SelectMany(subFolder => GetFiles(subFolder, fileType))).ToArray();
       }
       catch (UnauthorizedAccessException ex)
       {

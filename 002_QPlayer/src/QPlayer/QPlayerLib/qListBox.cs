@@ -37,7 +37,8 @@ namespace WelsaRio
     protected override void OnPaint(PaintEventArgs e)
     {
       Region iRegion = new Region(e.ClipRectangle);
-      e.Graphics.FillRegion(new SolidBrush(this.BackColor), iRegion);
+      using (SolidBrush backBrush = new SolidBrush(this.BackColor))
+        e.Graphics.FillRegion(backBrush, iRegion);
 
       if (this.Items.Count > 0)
       {
@@ -60,6 +61,7 @@ namespace WelsaRio
           }
         }
       }
+      iRegion.Dispose();
     }
   }
 }

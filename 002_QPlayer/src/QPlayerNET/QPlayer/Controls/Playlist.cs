@@ -675,7 +675,10 @@ namespace WelsaRio
         {
             tb.Height = (isSelected ? 20 : 18);
             tb.Top = (isSelected ? 0 : 2);
-            tb.Font = font;
+            if (tb.Font.Equals(font))
+                font.Dispose();
+            else
+                tb.Font = font;
             tb.ForeColor = foreColor;
             tb.BackColor = backColor;
             tb.BorderColor = borderColor;
@@ -694,6 +697,11 @@ namespace WelsaRio
 
         void plFileListBox1_TabColorsChanged(Color bgColor, Color foreColor, Color secondaryBgColor, Color secondaryForeColor, Color separatorLineColor, Color selectedBorderColor, Color unselectedBorderColor)
         {
+            brushBgColor.Dispose();
+            brushForeColor.Dispose();
+            brushSecondaryBgColor.Dispose();
+            brushSecondaryForeColor.Dispose();
+            separatorLinePen.Dispose();
             brushBgColor = new SolidBrush(bgColor);
             brushForeColor = new SolidBrush(foreColor);
             brushSecondaryBgColor = new SolidBrush(secondaryBgColor);
@@ -717,6 +725,7 @@ namespace WelsaRio
             int y = plFileListBox1.Bottom - plFileListBox1.GetPlaylistBottomMargin() - 6;
             e.Graphics.DrawLine(p1, 0, y, pnlBottom.ClientRectangle.Width, y); 
             e.Graphics.DrawLine(separatorLinePen, 0, y, pnlBottom.ClientRectangle.Width, y); 
+            p1.Dispose();
         }
 
         private void timer1_Tick(object sender, EventArgs e)
