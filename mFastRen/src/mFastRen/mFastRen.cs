@@ -205,21 +205,21 @@ namespace mFastRen
 
         private void buttonApply_Click(object sender, EventArgs e)
         {
-            string[] strArray = this.richTextBoxFileListBefore.Text.Split('\n');
-            string[] strArray2 = this.richTextBoxFileListAfter.Text.Split('\n');
-            int num = (strArray.Length <= strArray2.Length) ? strArray.Length : strArray2.Length;
+            string[] filesBefore = this.richTextBoxFileListBefore.Text.Split('\n');
+            string[] filesAfter = this.richTextBoxFileListAfter.Text.Split('\n');
+            int count = (filesBefore.Length <= filesAfter.Length) ? filesBefore.Length : filesAfter.Length;
             int index = 0;
-            while (index < num)
+            while (index < count)
             {
-                if (strArray[index] != strArray2[index])
+                if (filesBefore[index] != filesAfter[index])
                 {
                     try
                     {
-                        System.IO.File.Move(this.currentFolder + @"\" + strArray[index], this.currentFolder + @"\" + strArray2[index]);
+                        System.IO.File.Move(this.currentFolder + @"\" + filesBefore[index], this.currentFolder + @"\" + filesAfter[index]);
                     }
                     catch (System.IO.IOException exception)
                     {
-                        MessageBox.Show($"Cannot rename '{strArray[index]}' -> '{strArray2[index]}'. Exception:\r\n{exception.ToString()}", "mFastRen");
+                        MessageBox.Show($"Cannot rename '{filesBefore[index]}' -> '{filesAfter[index]}'. Exception:\r\n{exception.ToString()}", "mFastRen");
                     }
                 }
                 index++;
@@ -229,21 +229,20 @@ namespace mFastRen
 
         private void buttonAutomatic_Click(object sender, EventArgs e)
         {
-            ListBoxOperationRow row2;
             this.listBoxTodoOperations.Items.Clear();
             string[] words = this.richTextBoxFileListAfter.Text.Split('\n');
-            foreach (string current in ToolsBL.FindMostCommonWords(words))
+            foreach (string commonWord in ToolsBL.FindMostCommonWords(words))
             {
-                row2 = new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.Replace);
-                row2.StringValue1 = current;
-                row2.StringValue2 = string.Empty;
-                this.listBoxTodoOperations.Items.Add(row2);
+                ListBoxOperationRow row = new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.Replace);
+                row.StringValue1 = commonWord;
+                row.StringValue2 = string.Empty;
+                this.listBoxTodoOperations.Items.Add(row);
             }
-            this.listBoxTodoOperations.Items.Add(row2 = new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.FixMp3Naming));
-            this.listBoxTodoOperations.Items.Add(row2 = new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.RemoveDoubleSpaces));
-            this.listBoxTodoOperations.Items.Add(row2 = new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.ReplaceUnderscoresWithSpaces));
-            this.listBoxTodoOperations.Items.Add(row2 = new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.RemoveSpecialChars));
-            this.listBoxTodoOperations.Items.Add(row2 = new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.ProperCase));
+            this.listBoxTodoOperations.Items.Add(new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.FixMp3Naming));
+            this.listBoxTodoOperations.Items.Add(new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.RemoveDoubleSpaces));
+            this.listBoxTodoOperations.Items.Add(new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.ReplaceUnderscoresWithSpaces));
+            this.listBoxTodoOperations.Items.Add(new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.RemoveSpecialChars));
+            this.listBoxTodoOperations.Items.Add(new ListBoxOperationRow(ListBoxOperationRow.OperationItemType.ProperCase));
             this.DoCleanOperationsForFolder(this.currentFolder);
         }
 
@@ -273,22 +272,20 @@ namespace mFastRen
                     this.currentFolder = this.textBoxDirectory.Text = folder;
                     this.richTextBoxFileListBefore.Text = string.Empty;
                     this.richTextBoxFileListAfter.Text = string.Empty;
-                    foreach (string str in System.IO.Directory.GetFiles(folder, "*.*", System.IO.SearchOption.AllDirectories))
+                    foreach (string file in System.IO.Directory.GetFiles(folder, "*.*", System.IO.SearchOption.AllDirectories))
                     {
-                        string fileName = System.IO.Path.GetFileName(str);
+                        string fileName = System.IO.Path.GetFileName(file);
                         if ((fileName.ToLower() != "thumbs.db") && (fileName.ToLower() != "album_thumb.jpg"))
                         {
-                            fileName = str.Substring(folder.Length);
-                            RichTextBox box2 = this.richTextBoxFileListBefore;
-                            box2.Text = box2.Text + ((this.richTextBoxFileListBefore.Text != string.Empty) ? ("\n" + fileName) : fileName);
-                            string stringValue1 = fileName;
+                            fileName = file.Substring(folder.Length);
+                            this.richTextBoxFileListBefore.Text += (this.richTextBoxFileListBefore.Text != string.Empty) ? ("\n" + fileName) : fileName;
+                            string newName = fileName;
                             for (int i = 0; i < this.listBoxTodoOperations.Items.Count; i++)
                             {
                                 ListBoxOperationRow taskOperation = (ListBoxOperationRow) this.listBoxTodoOperations.Items[i];
-                                stringValue1 = ToolsBL.DoTaskOperation(taskOperation, stringValue1);
+                                newName = ToolsBL.DoTaskOperation(taskOperation, newName);
                             }
-                            RichTextBox box3 = this.richTextBoxFileListAfter;
-                            box3.Text = box3.Text + ((this.richTextBoxFileListAfter.Text != string.Empty) ? ("\n" + stringValue1) : stringValue1);
+                            this.richTextBoxFileListAfter.Text += (this.richTextBoxFileListAfter.Text != string.Empty) ? ("\n" + newName) : newName;
                         }
                     }
                     this.buttonApply.Enabled = this.IsChanges();
@@ -345,12 +342,12 @@ namespace mFastRen
 
         private bool IsChanges()
         {
-            string[] strArray = this.richTextBoxFileListBefore.Text.Split('\n');
-            string[] strArray2 = this.richTextBoxFileListAfter.Text.Split('\n');
-            int num = (strArray.Length <= strArray2.Length) ? strArray.Length : strArray2.Length;
-            for (int i = 0; i < num; i++)
+            string[] filesBefore = this.richTextBoxFileListBefore.Text.Split('\n');
+            string[] filesAfter = this.richTextBoxFileListAfter.Text.Split('\n');
+            int count = (filesBefore.Length <= filesAfter.Length) ? filesBefore.Length : filesAfter.Length;
+            for (int i = 0; i < count; i++)
             {
-                if (strArray[i] != strArray2[i])
+                if (filesBefore[i] != filesAfter[i])
                 {
                     return true;
                 }
