@@ -71,16 +71,8 @@ namespace WelsaRio
         public TabButton SelectedTab;
         private Thread searchThread;
         private QPScriptDocument doc;
-        private ToggleFullscreenModeHandler toggleFullscreenModeHandler;
-        private SelectedTabChangedHandler selectedTabChangedHandler;
-        private TransparencyChangedHandler transparencyChangedHandler;
-        private SettingsChangedHandler settingsChangedHandler;
-        private ApplicationTitleHandler applicationTitleHandler;
-        private TabColorsChangedHandler tabColorsChangedHandler;
-        private CheckForUpdatesHandler checkForUpdatesHandler;
         private PlaylistData.BROWSEMETHOD lastBrowseMethod;
 
-        // <Methods>
         protected override void Dispose(bool disposing)
         {
             foreach (Thread thread in playlistUpdateThreads.Values)
@@ -104,6 +96,5 @@ namespace WelsaRio
             }
             base.Dispose(disposing);
         }
-        // </Methods>
     }
 }

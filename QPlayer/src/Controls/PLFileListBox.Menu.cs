@@ -23,7 +23,7 @@ namespace WelsaRio
 
         private void menuItemSendSelectedItemsToClipboardList_Click(object sender, EventArgs e)
         {
-            int num = 0;
+            int count = 0;
 
             foreach (object selc in listBoxPlaylist.SelectedItems)
             {
@@ -37,11 +37,11 @@ namespace WelsaRio
                     }
 
                     listBoxMemory.Items.Add(temp);
-                    num++;
+                    count++;
                 }
             }
 
-            DoMemoryListAddEffect(num.ToString() + "file(s) / " + DateTime.Now.ToString("HH:mm:ss"));
+            DoMemoryListAddEffect(count.ToString() + "file(s) / " + DateTime.Now.ToString("HH:mm:ss"));
         }
 
         private void CreateCopyToClipboardMenu()

@@ -178,33 +178,33 @@ namespace WelsaRio
 
         private PlaylistFile GetNextId(ListBox lb, ShuffleType shuffleType, bool rmbClick)
         {
-            bool flag = this.playListButtonMemorylistRemovePlayed.Visible && (lb == this.listBoxMemory);
-            int num = 0;
+            bool removePlayed = this.playListButtonMemorylistRemovePlayed.Visible && (lb == this.listBoxMemory);
+            int nextIndex = 0;
             if ((rmbClick && (this.GetFirstSelectedIndex(lb) > -1)) && (lb.Items.Count > 0))
             {
                 int nextFileFromSameAlbum = this.GetNextFileFromSameAlbum(lb);
                 if (nextFileFromSameAlbum > -1)
                 {
-                    num = nextFileFromSameAlbum;
+                    nextIndex = nextFileFromSameAlbum;
                 }
             }
             else if (lb.Items.Count > 0)
             {
                 if (shuffleType == ShuffleType.Off)
                 {
-                    int num3 = this.GetFirstSelectedIndex(lb);
-                    if (!flag)
+                    int selectedIndex = this.GetFirstSelectedIndex(lb);
+                    if (!removePlayed)
                     {
-                        num = (num3 < (lb.Items.Count - 1)) ? (num3 + 1) : 0;
+                        nextIndex = (selectedIndex < (lb.Items.Count - 1)) ? (selectedIndex + 1) : 0;
                     }
                     else
                     {
-                        num = num3;
+                        nextIndex = selectedIndex;
                     }
                 }
                 else
                 {
-                    num = this.GetNextShuffledPlaylistId(lb);
+                    nextIndex = this.GetNextShuffledPlaylistId(lb);
                 }
             }
             try
@@ -215,22 +215,22 @@ namespace WelsaRio
             {
                 Logging.Log("Error when trying to playnext file (clearselected):" + exception.ToString());
             }
-            if ((num > -1) && (num < lb.Items.Count))
+            if ((nextIndex > -1) && (nextIndex < lb.Items.Count))
             {
-                lb.SelectedIndex = num;
+                lb.SelectedIndex = nextIndex;
             }
             else
             {
                 return null;
             }
             this.TryToSetFirstSongOfAlbumToTopOfPlaylist();
-            PlaylistFile playlistFile = this.GetPlaylistFile(lb, num);
-            if (flag)
+            PlaylistFile playlistFile = this.GetPlaylistFile(lb, nextIndex);
+            if (removePlayed)
             {
-                this.listBoxMemory.Items.RemoveAt(num);
+                this.listBoxMemory.Items.RemoveAt(nextIndex);
                 if (this.listBoxMemory.Items.Count > 0)
                 {
-                    this.listBoxMemory.SelectedIndex = (this.listBoxMemory.Items.Count > num) ? num : 0;
+                    this.listBoxMemory.SelectedIndex = (this.listBoxMemory.Items.Count > nextIndex) ? nextIndex : 0;
                 }
             }
             return playlistFile;
@@ -250,19 +250,19 @@ namespace WelsaRio
             while (this.shuffledListBoxIndexes[lb].Count != 0)
             {
                 int index = random.Next(this.shuffledListBoxIndexes[lb].Count);
-                int num2 = this.shuffledListBoxIndexes[lb][index];
-                this.shuffledListBoxIndexes[lb].Remove(num2);
-                if (num2 < lb.Items.Count)
+                int shuffledIndex = this.shuffledListBoxIndexes[lb][index];
+                this.shuffledListBoxIndexes[lb].Remove(shuffledIndex);
+                if (shuffledIndex < lb.Items.Count)
                 {
                     if (lb.Items.Count <= 1)
                     {
-                        return num2;
+                        return shuffledIndex;
                     }
                     string path = this.player1.filename;
-                    PlaylistFile playlistFile = this.GetPlaylistFile(lb, num2);
+                    PlaylistFile playlistFile = this.GetPlaylistFile(lb, shuffledIndex);
                     if (!path.Equals(playlistFile.Path, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        return num2;
+                        return shuffledIndex;
                     }
                 }
             }
@@ -277,7 +277,6 @@ namespace WelsaRio
 
         private void TryToSetFirstSongOfAlbumToTopOfPlaylist()
         {
-            Rectangle itemRectangle;
             int firstSelectedIndex = this.GetFirstSelectedIndex(this.listBoxPlaylist);
             if (firstSelectedIndex == -1)
             {
@@ -286,9 +285,9 @@ namespace WelsaRio
             int albumFirstSongIndex = this.GetAlbumFirstSongIndex(firstSelectedIndex);
             try
             {
-                itemRectangle = this.listBoxPlaylist.GetItemRectangle(albumFirstSongIndex);
-                Rectangle rectangle2 = this.listBoxPlaylist.GetItemRectangle(firstSelectedIndex);
-                if ((rectangle2.Bottom - itemRectangle.Top) < this.listBoxPlaylist.ClientRectangle.Height)
+                Rectangle albumFirstSongRectangle = this.listBoxPlaylist.GetItemRectangle(albumFirstSongIndex);
+                Rectangle selectedRectangle = this.listBoxPlaylist.GetItemRectangle(firstSelectedIndex);
+                if ((selectedRectangle.Bottom - albumFirstSongRectangle.Top) < this.listBoxPlaylist.ClientRectangle.Height)
                 {
                     this.listBoxPlaylist.TopIndex = albumFirstSongIndex;
                 }
@@ -301,7 +300,6 @@ namespace WelsaRio
 
         internal void SetPlaylistSelection(string rootFolder, int selectedIndex)
         {
-            bool flag;
             if (string.IsNullOrEmpty(rootFolder))
             {
                 throw new ArgumentException("RootFolder parameter cannot be null.", "RootFolder");
@@ -321,15 +319,7 @@ namespace WelsaRio
             {
                 if (this.SelectedTab.playlistData.FolderEquals(rootFolder))
                 {
-                    if (selectedIndex > -1)
-                    {
-                        flag = selectedIndex < this.listBoxPlaylist.Items.Count;
-                    }
-                    else
-                    {
-                        flag = false;
-                    }
-                    if (flag)
+                    if ((selectedIndex > -1) && (selectedIndex < this.listBoxPlaylist.Items.Count))
                     {
                         this.listBoxPlaylist.ClearSelected();
                         this.listBoxPlaylist.SelectedIndex = selectedIndex;
@@ -366,12 +356,12 @@ namespace WelsaRio
 
         internal int GetPlaylistBottomMargin()
         {
-            int num = (base.Height - this.splitContainer1.Height) - this.listBoxPlaylist.Top;
-            if (num <= 6)
+            int margin = (base.Height - this.splitContainer1.Height) - this.listBoxPlaylist.Top;
+            if (margin <= 6)
             {
                 return 0;
             }
-            return (num - 6);
+            return (margin - 6);
         }
 
         internal void FocusList()
@@ -402,8 +392,8 @@ namespace WelsaRio
             {
                 for (int i = startIndex - 1; i >= 0; i--)
                 {
-                    PlaylistFile file2 = this.GetPlaylistFile(this.listBoxPlaylist, i);
-                    if (file2.Directory != playlistFile.Directory)
+                    PlaylistFile previousFile = this.GetPlaylistFile(this.listBoxPlaylist, i);
+                    if (previousFile.Directory != playlistFile.Directory)
                     {
                         return (i + 1);
                     }
@@ -422,16 +412,16 @@ namespace WelsaRio
             PlaylistFile playlistFile = this.GetPlaylistFile(lb, firstSelectedIndex);
             for (int i = firstSelectedIndex + 1; i < lb.Items.Count; i++)
             {
-                PlaylistFile file2 = this.GetPlaylistFile(lb, i);
-                if (file2.Directory == playlistFile.Directory)
+                PlaylistFile nextFile = this.GetPlaylistFile(lb, i);
+                if (nextFile.Directory == playlistFile.Directory)
                 {
                     return i;
                 }
             }
             for (int j = firstSelectedIndex - 1; j >= 0; j--)
             {
-                PlaylistFile file3 = this.GetPlaylistFile(lb, j);
-                if (file3.Directory != playlistFile.Directory)
+                PlaylistFile previousFile = this.GetPlaylistFile(lb, j);
+                if (previousFile.Directory != playlistFile.Directory)
                 {
                     return (j + 1);
                 }
@@ -504,7 +494,7 @@ namespace WelsaRio
 
         private void PlaySelected(ListBox listBox)
         {
-            bool visible = this.playListButtonMemorylistRemovePlayed.Visible && (listBox == this.listBoxMemory);
+            bool removePlayed = this.playListButtonMemorylistRemovePlayed.Visible && (listBox == this.listBoxMemory);
             if (listBox == null)
             {
                 return;
@@ -514,7 +504,7 @@ namespace WelsaRio
             {
                 return;
             }
-            if (visible)
+            if (removePlayed)
             {
                 int index = this.GetFirstSelectedIndex(this.listBoxMemory);
                 this.listBoxMemory.Items.RemoveAt(index);
@@ -527,11 +517,11 @@ namespace WelsaRio
             {
                 if (firstSelectedPlaylistFile.Path.ToUpper().EndsWith(".M3U"))
                 {
-                    string[] strArray = Common.ReadPlaylistFilesFromM3U(firstSelectedPlaylistFile.Path);
-                    if (strArray.Length > 0)
+                    string[] files = Common.ReadPlaylistFilesFromM3U(firstSelectedPlaylistFile.Path);
+                    if (files.Length > 0)
                     {
                         this.listBoxMemory.Items.Clear();
-                        this.SendFilesToMemoryList(strArray);
+                        this.SendFilesToMemoryList(files);
                         return;
                     }
                     MessageBox.Show("M3U playlist may be invalid or unsupported.", "QPlayer");
@@ -727,8 +717,6 @@ namespace WelsaRio
             this.ChangeShortCutKeysEnableState(true);
             this.menuItemOpenFile.Visible = true;
             bool isTabSelected = (this.SelectedTab != null);
-            Rectangle clientRectangle;
-            Rectangle rectangle2;
             Point pt = this.listBoxPlaylist.PointToClient(Cursor.Position);
             this.normalPlaylist = this.listBoxPlaylist.ClientRectangle.Contains(pt);
             bool isTreeViewBrowse = this.normalPlaylist && ((this.SelectedTab != null) && (this.SelectedTab.playlistData.BrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.Tree));
@@ -754,8 +742,7 @@ namespace WelsaRio
             }
             else
             {
-                clientRectangle = this.listBoxPlaylist.ClientRectangle;
-                if (clientRectangle.Contains(pt))
+                if (this.listBoxPlaylist.ClientRectangle.Contains(pt))
                 {
                     if (!this.listBoxPlaylist.Focused)
                     {
@@ -770,19 +757,18 @@ namespace WelsaRio
                     }
                 }
                 pt = this.listBoxMemory.PointToClient(Cursor.Position);
-                rectangle2 = this.listBoxMemory.ClientRectangle;
-                if (rectangle2.Contains(pt))
+                if (this.listBoxMemory.ClientRectangle.Contains(pt))
                 {
                     if (!this.listBoxMemory.Focused)
                     {
                         this.listBoxMemory.Focus();
                     }
-                    int num2 = this.listBoxMemory.IndexFromPoint(pt);
-                    if (((num2 > -1) && (num2 < this.listBoxMemory.Items.Count)) && !this.listBoxMemory.GetSelected(num2))
+                    int memoryIndex = this.listBoxMemory.IndexFromPoint(pt);
+                    if (((memoryIndex > -1) && (memoryIndex < this.listBoxMemory.Items.Count)) && !this.listBoxMemory.GetSelected(memoryIndex))
                     {
                         this.listBoxPlaylist.ClearSelected();
                         this.listBoxMemory.ClearSelected();
-                        this.listBoxMemory.SelectedIndex = num2;
+                        this.listBoxMemory.SelectedIndex = memoryIndex;
                     }
                 }
                 ListBox selectedListBox = this.SelectedListBox;
@@ -827,19 +813,16 @@ namespace WelsaRio
             }
             if (this.menuItemBatchScripts.Visible)
             {
-                EventHandler eventHandler = new EventHandler(this.menuItemRunScriptToCurrentDirectory_Click);
-                PlaylistContextMenuHelper.AddDirectoryFilesToMenu(this.menuItemBatchScripts, "scripts", "*.xml", eventHandler);
+                PlaylistContextMenuHelper.AddDirectoryFilesToMenu(this.menuItemBatchScripts, "scripts", "*.xml", new EventHandler(this.menuItemRunScriptToCurrentDirectory_Click));
             }
             if (this.menuItemOpenWith.Visible)
             {
-                EventHandler handler = new EventHandler(this.menuItemOpenWith_Click);
-                PlaylistContextMenuHelper.AddDirectoryFilesToMenu(this.menuItemOpenWith, "openwith", "*.xml", handler);
+                PlaylistContextMenuHelper.AddDirectoryFilesToMenu(this.menuItemOpenWith, "openwith", "*.xml", new EventHandler(this.menuItemOpenWith_Click));
             }
 
 
             menuItemOpenStream.MenuItems.Clear();
-            MenuItem one = new MenuItem("New stream", new EventHandler(menuItemOpenStream_Click));
-            this.menuItemOpenStream.MenuItems.Add(one);
+            this.menuItemOpenStream.MenuItems.Add(new MenuItem("New stream", new EventHandler(menuItemOpenStream_Click)));
 
             if (WelsaRio.Properties.Settings.Default["LastStreamUrls"] != null)
             {
@@ -877,39 +860,37 @@ namespace WelsaRio
             this.menuItemSendToClipboardList.MenuItems.Add(item);
             if (onlyOneFileSeleted)
             {
-                MenuItem item2;
                 PlaylistFile firstSelectedPlaylistFile = this.GetFirstSelectedPlaylistFile(this.listBoxPlaylist);
                 if (firstSelectedPlaylistFile == null)
                 {
                     return;
                 }
-                string str2 = "";
-                string str3 = "";
+                string actualDirectory = "";
+                string playlistFolder = "";
                 if (firstSelectedPlaylistFile.Directory.ToLowerInvariant().StartsWith(this.SelectedTab.playlistData.Folder.ToLowerInvariant()))
                 {
-                    str3 = firstSelectedPlaylistFile.Directory.Substring(this.SelectedTab.playlistData.Folder.Length);
-                    str2 = this.SelectedTab.playlistData.Folder;
+                    playlistFolder = firstSelectedPlaylistFile.Directory.Substring(this.SelectedTab.playlistData.Folder.Length);
+                    actualDirectory = this.SelectedTab.playlistData.Folder;
                 }
-                string[] strArray = new string[0];
-                strArray = str3.Split(new char[] { '\\', '/' });
-                if (strArray.Length > 0)
+                string[] folderNames = playlistFolder.Split(new char[] { '\\', '/' });
+                if (folderNames.Length > 0)
                 {
-                    string str4 = "";
-                    if (!str2.EndsWith(@"\"))
+                    string relativeDirectory = "";
+                    if (!actualDirectory.EndsWith(@"\"))
                     {
-                        str2 = str2 + @"\";
+                        actualDirectory = actualDirectory + @"\";
                     }
-                    foreach (string str5 in strArray)
+                    foreach (string folderName in folderNames)
                     {
-                        str4 = str4 + str5 + @"\";
-                        if (str4 != @"\")
+                        relativeDirectory = relativeDirectory + folderName + @"\";
+                        if (relativeDirectory != @"\")
                         {
-                            str2 = str2 + str5 + @"\";
-                            item2 = new MenuItem(@"..\" + str4) {
-                                Tag = str2
+                            actualDirectory = actualDirectory + folderName + @"\";
+                            MenuItem folderItem = new MenuItem(@"..\" + relativeDirectory) {
+                                Tag = actualDirectory
                             };
-                            item2.Click += new EventHandler(this.menuItemSendFilesToClipboardListItem_Click);
-                            this.menuItemSendToClipboardList.MenuItems.Add(item2);
+                            folderItem.Click += new EventHandler(this.menuItemSendFilesToClipboardListItem_Click);
+                            this.menuItemSendToClipboardList.MenuItems.Add(folderItem);
                         }
                     }
                 }
@@ -928,22 +909,22 @@ namespace WelsaRio
 
         private void menuItemSendFilesToClipboardListItem_Click(object sender, EventArgs e)
         {
-            string str = ((string)((MenuItem)sender).Tag).TrimEnd(new char[] { '\\' }).Replace('\\', Path.DirectorySeparatorChar);
-            int num = 0;
+            string folder = ((string)((MenuItem)sender).Tag).TrimEnd(new char[] { '\\' }).Replace('\\', Path.DirectorySeparatorChar);
+            int firstIndex = 0;
             for (int i = this.GetFirstSelectedIndex(this.listBoxPlaylist); i >= 0; i--)
             {
                 PlaylistFile playlistFile = this.GetPlaylistFile(this.listBoxPlaylist, i);
-                if (!(playlistFile.Directory + Path.DirectorySeparatorChar).StartsWith(str + Path.DirectorySeparatorChar))
+                if (!(playlistFile.Directory + Path.DirectorySeparatorChar).StartsWith(folder + Path.DirectorySeparatorChar))
                 {
-                    num = i + 1;
+                    firstIndex = i + 1;
                     break;
                 }
             }
-            int num3 = 0;
-            for (int j = num; j < this.listBoxPlaylist.Items.Count; j++)
+            int count = 0;
+            for (int j = firstIndex; j < this.listBoxPlaylist.Items.Count; j++)
             {
                 PlaylistFile item = (PlaylistFile)this.listBoxPlaylist.Items[j];
-                if (!(item.Directory + Path.DirectorySeparatorChar).StartsWith(str + Path.DirectorySeparatorChar))
+                if (!(item.Directory + Path.DirectorySeparatorChar).StartsWith(folder + Path.DirectorySeparatorChar))
                 {
                     break;
                 }
@@ -952,9 +933,9 @@ namespace WelsaRio
                     item.AlbumThumbImage = this.GetAlbumThumbImage(item.Directory);
                 }
                 this.listBoxMemory.Items.Add(item);
-                num3++;
+                count++;
             }
-            this.DoMemoryListAddEffect(num3.ToString() + "file(s) / " + DateTime.Now.ToString("HH:mm:ss"));
+            this.DoMemoryListAddEffect(count.ToString() + "file(s) / " + DateTime.Now.ToString("HH:mm:ss"));
         }
         #endregion
     }

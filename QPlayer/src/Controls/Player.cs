@@ -484,7 +484,7 @@ namespace WelsaRio {
                 if (this.IsChannelPlaying) {
                     if (Common.IsLocalFileOrShare(this.filename)) {
                         long length = Bass.BASS_ChannelGetLength(this.stream);
-                        return Bass.BASS_ChannelBytes2Seconds(this.stream, (long)length);
+                        return Bass.BASS_ChannelBytes2Seconds(this.stream, length);
                     }
                     return -1.0;
                 }
@@ -502,7 +502,7 @@ namespace WelsaRio {
             }
             set {
                 if (this.IsChannelPlaying) {
-                    Bass.BASS_ChannelSetPosition(this.stream, (double)value);
+                    Bass.BASS_ChannelSetPosition(this.stream, value);
                     this.RewindLyricPosition();
                 }
             }
@@ -573,7 +573,7 @@ namespace WelsaRio {
                 WelsaRio.Properties.Settings.Default.Save();
                 if (this.isMuted) {
                     if (this.stream != 0) {
-                        Bass.BASS_ChannelSetAttribute(this.stream, BASSAttribute.BASS_ATTRIB_VOL, (float)0f);
+                        Bass.BASS_ChannelSetAttribute(this.stream, BASSAttribute.BASS_ATTRIB_VOL, 0f);
                     }
                 } else if (this.stream != 0) {
                     Bass.BASS_ChannelSetAttribute(this.stream, BASSAttribute.BASS_ATTRIB_VOL, this.volume);
@@ -602,9 +602,9 @@ namespace WelsaRio {
                 return false;
             }
             if (!this.IsMuted) {
-                Bass.BASS_ChannelSetAttribute(streamNew, BASSAttribute.BASS_ATTRIB_VOL, (float)this.volume);
+                Bass.BASS_ChannelSetAttribute(streamNew, BASSAttribute.BASS_ATTRIB_VOL, this.volume);
             } else {
-                Bass.BASS_ChannelSetAttribute(streamNew, BASSAttribute.BASS_ATTRIB_VOL, (float)0f);
+                Bass.BASS_ChannelSetAttribute(streamNew, BASSAttribute.BASS_ATTRIB_VOL, 0f);
             }
             BASSError er = 0;
             if (this.ChannelPlay(streamNew, path, out er)) {
@@ -632,7 +632,7 @@ namespace WelsaRio {
                 throw new Exception("Cannot play, invalid file handle");
             }
             try {
-                Bass.BASS_ChannelSetAttribute(this.stream, BASSAttribute.BASS_ATTRIB_VOL, (float)0f);
+                Bass.BASS_ChannelSetAttribute(this.stream, BASSAttribute.BASS_ATTRIB_VOL, 0f);
                 if (Bass.BASS_ChannelPlay(streamNew, false)) {
                     er = BASSError.BASS_OK;
                     this.endOfStreamSended = false;
@@ -693,7 +693,7 @@ namespace WelsaRio {
                         if (len == -1L) {
                             return streamNew;
                         }
-                        float perc = ((Bass.BASS_StreamGetFilePosition(streamNew, BASSStreamFilePosition.BASS_FILEPOS_DOWNLOAD) - Bass.BASS_StreamGetFilePosition(streamNew, BASSStreamFilePosition.BASS_FILEPOS_CURRENT)) * 100f) / ((float)len);
+                        float perc = ((Bass.BASS_StreamGetFilePosition(streamNew, BASSStreamFilePosition.BASS_FILEPOS_DOWNLOAD) - Bass.BASS_StreamGetFilePosition(streamNew, BASSStreamFilePosition.BASS_FILEPOS_CURRENT)) * 100f) / len;
                         if (perc > 75f) {
                             return streamNew;
                         }
@@ -1291,16 +1291,16 @@ namespace WelsaRio {
                     this.playlist1.SuspendLayout();
                     this.playlist1.SetFooterMargin(10);
                 }
-                int dummyLeft = this.Left;
-                int dummyTop = this.Top;
-                int dummyWidth = this.Width;
+                int savedLeft = this.Left;
+                int savedTop = this.Top;
+                int savedWidth = this.Width;
                 try {
                     this.BringToFront();
                     this.Dock = DockStyle.None;
                     this.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-                    this.Left = dummyLeft;
-                    this.Top = dummyTop;
-                    this.Width = dummyWidth;
+                    this.Left = savedLeft;
+                    this.Top = savedTop;
+                    this.Width = savedWidth;
                 } finally {
                     this.ResumeLayout();
                     if (this.playlist1 != null) {

@@ -275,14 +275,14 @@ namespace WelsaRio
             return Image.FromStream(s);
         }
 
-        public static string ConvertPositionToTimeStr(double num)
+        public static string ConvertPositionToTimeStr(double seconds)
         {
-            if (num == 0 || num < -1) return "00:00";
-            if (num == -1) return "xx:xx";
-            if (num < 3600)
-                return DateTime.Today.AddSeconds(num).ToString("mm:ss");
+            if (seconds == 0 || seconds < -1) return "00:00";
+            if (seconds == -1) return "xx:xx";
+            if (seconds < 3600)
+                return DateTime.Today.AddSeconds(seconds).ToString("mm:ss");
             else
-                return DateTime.Today.AddSeconds(num).ToString("H:mm:ss");
+                return DateTime.Today.AddSeconds(seconds).ToString("H:mm:ss");
         }
 
         public static string ConvertSizeToString(long size)
