@@ -33,7 +33,7 @@ namespace WelsaRio
 
 			bool ismovie = lastBrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_Movie;
 			bool ismusic = lastBrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_TV;
-			int itemHeight = ismusic ? 75 : 75;
+			int itemHeight = ismusic ? TVImageSize : ImageSize;
 			int moviewidth = ismovie ? MovieImageSizeW : itemHeight;
 
 			Brush forebrush = selected ? playlistSelectedForeColorBrush : playlistForeColorBrush;
@@ -133,10 +133,10 @@ namespace WelsaRio
 
 			if (pf.FirstAlbumFile)
 			{
-				if (ismovie) bounds = new Rectangle(e.Bounds.Left + 5, e.Bounds.Y + 5, MovieImageSizeW, MovieImageSizeH);
+				if (ismovie) bounds = new Rectangle(e.Bounds.Left + ImageMargin, e.Bounds.Y + ImageMargin, MovieImageSizeW, MovieImageSizeH);
 				else
-					if (ismusic) bounds = new Rectangle(e.Bounds.Left + 5, e.Bounds.Y + 5, itemHeight, itemHeight);
-					else bounds = new Rectangle(e.Bounds.Left + 5, e.Bounds.Y + 5, itemHeight, itemHeight);
+					if (ismusic) bounds = new Rectangle(e.Bounds.Left + ImageMargin, e.Bounds.Y + ImageMargin, itemHeight, itemHeight);
+					else bounds = new Rectangle(e.Bounds.Left + ImageMargin, e.Bounds.Y + ImageMargin, itemHeight, itemHeight);
 
 				if (pf.AlbumThumbImage != null) e.Graphics.DrawImage(pf.AlbumThumbImage, bounds);
 				else

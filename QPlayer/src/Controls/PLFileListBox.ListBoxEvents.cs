@@ -347,8 +347,8 @@ namespace WelsaRio
                             int imh;
                             if (SelectedTab.playlistData.BrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_TV)
                             {
-                                imw = 75;
-                                imh = 75;
+                                imw = TVImageSize;
+                                imh = TVImageSize;
                             }
                             else if (SelectedTab.playlistData.BrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_Movie)
                             {
@@ -357,8 +357,8 @@ namespace WelsaRio
                             }
                             else
                             {
-                                imw = 75;
-                                imh = 75;
+                                imw = ImageSize;
+                                imh = ImageSize;
                             }
                             using (Image droppedImage = Image.FromFile(temp))
                             using (Bitmap thumbnail = DrawingBL.GetThumbnailImage(droppedImage, imw, imh, false))
@@ -420,8 +420,8 @@ namespace WelsaRio
                     int imh;
                     if (SelectedTab.playlistData.BrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_TV)
                     {
-                        imw = 75;
-                        imh = 75;
+                        imw = TVImageSize;
+                        imh = TVImageSize;
                     }
                     else if (SelectedTab.playlistData.BrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_Movie)
                     {
@@ -430,8 +430,8 @@ namespace WelsaRio
                     }
                     else
                     {
-                        imw = 75;
-                        imh = 75;
+                        imw = ImageSize;
+                        imh = ImageSize;
                     }
                     using (Image droppedImage = Image.FromFile(temp))
                     using (Bitmap thumbnail = DrawingBL.GetThumbnailImage(droppedImage, imw, imh, false))
@@ -472,8 +472,8 @@ namespace WelsaRio
                     int imh;
                     if (SelectedTab.playlistData.BrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_TV)
                     {
-                        imw = 75;
-                        imh = 75;
+                        imw = TVImageSize;
+                        imh = TVImageSize;
                     }
                     else if (SelectedTab.playlistData.BrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_Movie)
                     {
@@ -482,8 +482,8 @@ namespace WelsaRio
                     }
                     else
                     {
-                        imw = 75;
-                        imh = 75;
+                        imw = ImageSize;
+                        imh = ImageSize;
                     }
                     try
                     {
@@ -554,15 +554,15 @@ namespace WelsaRio
 
                 if (SelectedTab.playlistData.BrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_TV)
                 {
-                    AlbumImageRect = new System.Drawing.Rectangle(rec.Left + 5, rec.Y + 5, 75, 75);
+                    AlbumImageRect = new System.Drawing.Rectangle(rec.Left + ImageMargin, rec.Y + ImageMargin, TVImageSize, TVImageSize);
                 }
                 else if (SelectedTab.playlistData.BrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_Movie)
                 {
-                    AlbumImageRect = new System.Drawing.Rectangle(rec.Left + 5, rec.Y + 5, MovieImageSizeW, MovieImageSizeH);
+                    AlbumImageRect = new System.Drawing.Rectangle(rec.Left + ImageMargin, rec.Y + ImageMargin, MovieImageSizeW, MovieImageSizeH);
                 }
                 else
                 {
-                    AlbumImageRect = new System.Drawing.Rectangle(rec.Left + 5, rec.Y + 5, 75, 75);
+                    AlbumImageRect = new System.Drawing.Rectangle(rec.Left + ImageMargin, rec.Y + ImageMargin, ImageSize, ImageSize);
                 }
 
                 if ((AlbumImageRect.Left < location.X) && (AlbumImageRect.Top < location.Y) && (AlbumImageRect.Bottom > location.Y) && (AlbumImageRect.Right > location.X))
@@ -967,19 +967,19 @@ namespace WelsaRio
             if (lastBrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_Movie)
             {
                 if (f.FirstAlbumFile)
-                    e.ItemHeight = (MovieImageSizeH + 5) + (listBoxPlaylist.Font.Height + 2) + 1;
+                    e.ItemHeight = (MovieImageSizeH + ImageMargin) + (listBoxPlaylist.Font.Height + 2) + 1;
                 else
                     e.ItemHeight = listBoxPlaylist.Font.Height + 1;
             }
             else if (lastBrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_TV)
             {
                 if (f.FirstAlbumFile)
-                    e.ItemHeight = 75 + 5 + (listBoxPlaylist.Font.Height) + 5;
+                    e.ItemHeight = TVImageSize + ImageMargin + (listBoxPlaylist.Font.Height) + 5;
                 else
                     e.ItemHeight = listBoxPlaylist.Font.Height;
             }
             else
-                e.ItemHeight = (f.FirstAlbumFile) ? 75 + 5 + listBoxPlaylist.Font.Height + 2 + 1 : listBoxPlaylist.Font.Height + 1;
+                e.ItemHeight = (f.FirstAlbumFile) ? ImageSize + ImageMargin + listBoxPlaylist.Font.Height + 2 + 1 : listBoxPlaylist.Font.Height + 1;
         }
     }
 }

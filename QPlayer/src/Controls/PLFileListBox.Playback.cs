@@ -378,7 +378,7 @@ namespace WelsaRio
 
         private Bitmap GetAlbumThumbImage(string folder)
         {
-            return DrawingBL.GetThumbnailImage(folder + @"\album_thumb.jpg", 0x4b, 0x4b, false);
+            return DrawingBL.GetThumbnailImage(folder + @"\album_thumb.jpg", ImageSize, ImageSize, false);
         }
 
         private int GetAlbumFirstSongIndex(int startIndex)

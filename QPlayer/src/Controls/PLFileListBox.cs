@@ -593,13 +593,13 @@ namespace WelsaRio
             }
             else if (tb.playlistData.BrowseMethod == PlaylistData.BROWSEMETHOD.ListBox_TV)
             {
-                playlistUpdateThread.ImageSizeH = 75;
-                playlistUpdateThread.ImageSizeW = 75;
+                playlistUpdateThread.ImageSizeH = TVImageSize;
+                playlistUpdateThread.ImageSizeW = TVImageSize;
             }
             else
             {
-                playlistUpdateThread.ImageSizeH = 75;
-                playlistUpdateThread.ImageSizeW = 75;
+                playlistUpdateThread.ImageSizeH = ImageSize;
+                playlistUpdateThread.ImageSizeW = ImageSize;
             }
 
             ShowRefreshInvoke(tb);
