@@ -17,7 +17,7 @@ namespace WelsaRio
 {
     public partial class PLFileListBox : UserControl
     {
-        #region Private methods #1: playlistdata settings related
+        #region Private methods: playlistdata settings related
 
         private void SetPlaylistDataSource(List<PlaylistFile> dataSource, string keyword, bool tryToKeepPosition)
         {
@@ -99,7 +99,7 @@ namespace WelsaRio
 
         #endregion
 
-        #region Public methods #1
+        #region Public methods
 
         internal void Play()
         {
@@ -374,7 +374,7 @@ namespace WelsaRio
 
         #endregion
 
-        #region Private methods #2: library related
+        #region Private methods: library related
 
         private Bitmap GetAlbumThumbImage(string folder)
         {
@@ -431,7 +431,7 @@ namespace WelsaRio
 
         #endregion
 
-        #region Public methods #2: library related
+        #region Public methods: library related
 
         internal PlaylistFile GetSelectedFile()
         {
@@ -539,7 +539,7 @@ namespace WelsaRio
 
         #endregion
 
-        #region Private methods #3: freqtouching related
+        #region Private methods: memory list visibility
 
         private void ToggleMemoryListVisibility(bool visibled)
         {
@@ -549,7 +549,7 @@ namespace WelsaRio
 
         #endregion
 
-        #region Public methods #3: freqtouching & settings related
+        #region Public methods: settings and font size
 
         internal bool ShowSettings()
         {
@@ -710,7 +710,7 @@ namespace WelsaRio
 
         #endregion
 
-        #region Private methods #4: contextmenu handlers
+        #region Private methods: contextmenu handlers
 
         private void contextMenu1_Popup(object sender, EventArgs e)
         {
