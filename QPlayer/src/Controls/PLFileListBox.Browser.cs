@@ -32,8 +32,8 @@ namespace WelsaRio
 			}
 
 			bool ismovie = lastBrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_Movie;
-			bool ismusic = lastBrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_TV;
-			int itemHeight = ismusic ? TVImageSize : ImageSize;
+			bool istv = lastBrowseMethod == QPlayer.PlaylistData.BROWSEMETHOD.ListBox_TV;
+			int itemHeight = istv ? TVImageSize : ImageSize;
 			int moviewidth = ismovie ? MovieImageSizeW : itemHeight;
 
 			Brush forebrush = selected ? playlistSelectedForeColorBrush : playlistForeColorBrush;
@@ -45,7 +45,7 @@ namespace WelsaRio
 			{
 				if (pf.FirstAlbumFile)
 				{
-					if (ismusic)
+					if (istv)
 					{
 						int ypos = e.Bounds.Bottom - listBoxPlaylist.Font.Height + 5 - 5;
 						e.Graphics.FillRectangle(playlistSelectedForeColorBrush, e.Bounds);
@@ -82,7 +82,7 @@ namespace WelsaRio
 				}
 			}
 
-			if (ismusic)
+			if (istv)
 			{
 				if (pf.FirstAlbumFile)
 				{
@@ -120,9 +120,9 @@ namespace WelsaRio
 						var sf = new StringFormat();
 						sf.FormatFlags = StringFormatFlags.NoClip;
 						sf.Trimming = StringTrimming.EllipsisWord;
-						var height = ismusic ? 40 : 110;
+						var height = istv ? 40 : 110;
 						var layoutrectangle = new RectangleF(e.Bounds.Left + moviewidth + 10, yPos, e.Bounds.Width - moviewidth - 5 - 30, height);
-						e.Graphics.DrawString(string.IsNullOrEmpty(pf.Info) ? "Created: " + pf.CreationTime + "\r\nSize: " + pf.FizeSize : pf.Info, infofont, playlistForeColorBrush, layoutrectangle, sf);
+						e.Graphics.DrawString(string.IsNullOrEmpty(pf.Info) ? "Created: " + pf.CreationTime + "\r\nSize: " + pf.FileSize : pf.Info, infofont, playlistForeColorBrush, layoutrectangle, sf);
 						infofont.Dispose();
 						sf.Dispose();
 					}
@@ -135,7 +135,7 @@ namespace WelsaRio
 			{
 				if (ismovie) bounds = new Rectangle(e.Bounds.Left + ImageMargin, e.Bounds.Y + ImageMargin, MovieImageSizeW, MovieImageSizeH);
 				else
-					if (ismusic) bounds = new Rectangle(e.Bounds.Left + ImageMargin, e.Bounds.Y + ImageMargin, itemHeight, itemHeight);
+					if (istv) bounds = new Rectangle(e.Bounds.Left + ImageMargin, e.Bounds.Y + ImageMargin, itemHeight, itemHeight);
 					else bounds = new Rectangle(e.Bounds.Left + ImageMargin, e.Bounds.Y + ImageMargin, itemHeight, itemHeight);
 
 				if (pf.AlbumThumbImage != null) e.Graphics.DrawImage(pf.AlbumThumbImage, bounds);

@@ -250,7 +250,7 @@ namespace WelsaRio
 
         #region "Menu move"
 
-        private void CreateMoveClipboardListMenu(bool onlyOneFileSeleted)
+        private void CreateMoveClipboardListMenu(bool onlyOneFileSelected)
         {
             if (!menuItemMove.Visible) return;
 
@@ -261,7 +261,7 @@ namespace WelsaRio
 
             menuItemMove.MenuItems.Add(mi3);
 
-            if (onlyOneFileSeleted)
+            if (onlyOneFileSelected)
             {
                 PlaylistFile pFile = GetFirstSelectedPlaylistFile(listBoxPlaylist);
 

@@ -848,7 +848,7 @@ namespace WelsaRio
             return this.listBoxPlaylist;
         }
 
-        private void CreateSendToClipboardListMenu(bool onlyOneFileSeleted)
+        private void CreateSendToClipboardListMenu(bool onlyOneFileSelected)
         {
             if (!this.menuItemSendToClipboardList.Visible)
             {
@@ -858,7 +858,7 @@ namespace WelsaRio
             MenuItem item = new MenuItem("Selected file(s)");
             item.Click += new EventHandler(this.menuItemSendSelectedItemsToClipboardList_Click);
             this.menuItemSendToClipboardList.MenuItems.Add(item);
-            if (onlyOneFileSeleted)
+            if (onlyOneFileSelected)
             {
                 PlaylistFile firstSelectedPlaylistFile = this.GetFirstSelectedPlaylistFile(this.listBoxPlaylist);
                 if (firstSelectedPlaylistFile == null)

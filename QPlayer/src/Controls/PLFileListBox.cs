@@ -186,8 +186,8 @@ namespace WelsaRio
 
                 int defaultDistance = splitContainer2.Height / 2 - splitContainer2.SplitterWidth / 2;   // Just split container in the middle;
 
-                int memoryListSpliiterDistance = Properties.Settings.Default["MemoryListSplitterDistance"] != null ? Properties.Settings.Default.MemoryListSplitterDistance : defaultDistance;
-                splitContainer2.SplitterDistance = (memoryListSpliiterDistance > 15 && memoryListSpliiterDistance < splitContainer2.Height - 15) ? memoryListSpliiterDistance : defaultDistance;
+                int memoryListSplitterDistance = Properties.Settings.Default["MemoryListSplitterDistance"] != null ? Properties.Settings.Default.MemoryListSplitterDistance : defaultDistance;
+                splitContainer2.SplitterDistance = (memoryListSplitterDistance > 15 && memoryListSplitterDistance < splitContainer2.Height - 15) ? memoryListSplitterDistance : defaultDistance;
 
                 splitContainer1.Panel1Collapsed = (Properties.Settings.Default["ShowMemoryListOnStartup"] != null && !Properties.Settings.Default.ShowMemoryListOnStartup);
             }

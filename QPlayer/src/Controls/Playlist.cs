@@ -542,8 +542,8 @@ namespace WelsaRio
                         pd.Name = Common.GetPlaylistNameFromDirectory(directory);
                         pd.BrowseMethod = PlaylistData.BROWSEMETHOD.ListBox;
 
-                        PlaylistFileTypeFinderThread pftft = new PlaylistFileTypeFinderThread();
-                        pd.FileTypes = pftft.GetAsyncFileTypes(pd.Folder, true);
+                        PlaylistFileTypeFinderThread fileTypeFinder = new PlaylistFileTypeFinderThread();
+                        pd.FileTypes = fileTypeFinder.GetAsyncFileTypes(pd.Folder, true);
 
                         TabButton item = AddPlayList(pd);
                         item.Refresh();

@@ -64,13 +64,13 @@ namespace WelsaRio
                 int executingMajor = int.Parse(executingAssemblyVersion[0]);
                 int newMinor = int.Parse(latestVersionParts[1]);
                 int executingMinor = int.Parse(executingAssemblyVersion[1]);
-                int newRevison = int.Parse(latestVersionParts[2]);
+                int newRevision = int.Parse(latestVersionParts[2]);
                 int executingRevision = int.Parse(executingAssemblyVersion[2]);
 
                 return (
                     newMajor > executingMajor || 
                     (newMajor == executingMajor && newMinor > executingMinor) ||
-                    (newMajor == executingMajor && newMinor == executingMinor && newRevison > executingRevision)
+                    (newMajor == executingMajor && newMinor == executingMinor && newRevision > executingRevision)
                     );
             }
             else if (latestVersionParts.Length == 4)
@@ -79,7 +79,7 @@ namespace WelsaRio
                 int executingMajor = int.Parse(executingAssemblyVersion[0]);
                 int newMinor = int.Parse(latestVersionParts[1]);
                 int executingMinor = int.Parse(executingAssemblyVersion[1]);
-                int newRevison = int.Parse(latestVersionParts[2]);
+                int newRevision = int.Parse(latestVersionParts[2]);
                 int executingRevision = int.Parse(executingAssemblyVersion[2]);
                 int newBuild = int.Parse(latestVersionParts[3]);
                 int executingBuild = int.Parse(executingAssemblyVersion[3]);
@@ -87,8 +87,8 @@ namespace WelsaRio
                 return (
                     newMajor > executingMajor ||
                     (newMajor == executingMajor && newMinor > executingMinor) ||
-                    (newMajor == executingMajor && newMinor == executingMinor && newRevison > executingRevision) ||
-                    (newMajor == executingMajor && newMinor == executingMinor && newRevison == executingRevision && newBuild > executingBuild)
+                    (newMajor == executingMajor && newMinor == executingMinor && newRevision > executingRevision) ||
+                    (newMajor == executingMajor && newMinor == executingMinor && newRevision == executingRevision && newBuild > executingBuild)
                     );
             }
             else
@@ -169,7 +169,7 @@ namespace WelsaRio
 
         public static bool StartInstall(string zipFile)
         {
-            string appename = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
+            string appName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
             string path = Path.GetDirectoryName(Application.ExecutablePath);
             string exepath = Application.ExecutablePath;
             string appdatepath = GetAppdateExecutablePath();
@@ -183,7 +183,7 @@ namespace WelsaRio
             processInfo.UseShellExecute = true;
             processInfo.WorkingDirectory = path;
             processInfo.FileName = appdatepath;
-            processInfo.Arguments = "\""+ appename +"\" \""+ safeZipFile +"\" \""+ path +"\" \""+ exepath +"\"";
+            processInfo.Arguments = "\""+ appName +"\" \""+ safeZipFile +"\" \""+ path +"\" \""+ exepath +"\"";
 
             if (IsVistaOrHigher() && !IsAdmin())
             {

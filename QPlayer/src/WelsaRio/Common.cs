@@ -90,8 +90,8 @@ namespace WelsaRio
                     WebRequest req = WebRequest.Create(path);
                     req.Timeout = 10000;
                     using (WebResponse response = req.GetResponse()) 
-                    using (Stream strea = response.GetResponseStream())
-                    using (StreamReader sr = new StreamReader(strea, Encoding.UTF8, true))
+                    using (Stream stream = response.GetResponseStream())
+                    using (StreamReader sr = new StreamReader(stream, Encoding.UTF8, true))
                         content = sr.ReadToEnd();
                 }
                 else
@@ -138,7 +138,7 @@ namespace WelsaRio
 
                 return files.ToArray();
             }
-            catch (Exception reex) { Logging.Log(reex.ToString()); }
+            catch (Exception ex) { Logging.Log(ex.ToString()); }
 
             return new string[] { };
         }

@@ -10,12 +10,12 @@ namespace WelsaRio
     {
         public static Color GetMainColorFromCurrentWallpaper()
         {
-            RegistryKey rkDesktop = Registry.CurrentUser;
-            RegistryKey rkControlPanel = rkDesktop.OpenSubKey("Control Panel");
-            RegistryKey rkKompDesktop = rkControlPanel.OpenSubKey("Desktop");
+            RegistryKey rkCurrentUser = Registry.CurrentUser;
+            RegistryKey rkControlPanel = rkCurrentUser.OpenSubKey("Control Panel");
+            RegistryKey rkDesktop = rkControlPanel.OpenSubKey("Desktop");
 
-            string sWallpaper = Convert.ToString(rkKompDesktop.GetValue("Wallpaper"));
-            rkKompDesktop.Close();
+            string sWallpaper = Convert.ToString(rkDesktop.GetValue("Wallpaper"));
+            rkDesktop.Close();
             rkControlPanel.Close();
             if (!File.Exists(sWallpaper))
             {

@@ -19,7 +19,7 @@ namespace WelsaRio
     public string SongTitle { get; set; }
 
     // new fields
-    public string FizeSize { get; set; } // formatted size string
+    public string FileSize { get; set; } // formatted size string
     public string CreationTime { get; set; } // formatted time string yyyy.MM.dd
     public string AlbumTitle { get; set; } // like "Bogart - The Detroit Tapes LIVE REC 14.11.2010"
     public string Bitrate { get; set; } // formatted bitrate string
@@ -90,12 +90,12 @@ namespace WelsaRio
         try
         {
           CreationTime = fi.CreationTime.ToString("yyyy.MM.dd");
-          FizeSize = Common.ConvertSizeToString(fi.Length);
+          FileSize = Common.ConvertSizeToString(fi.Length);
         }
         catch (IOException)
         {
           CreationTime = "?";
-          FizeSize = "?";
+          FileSize = "?";
         }
       }
       else

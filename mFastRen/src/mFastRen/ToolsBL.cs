@@ -61,25 +61,25 @@ namespace mFastRen
 
             
             int maxIndex = file1.Length > file2.Length ? file2.Length : file1.Length;
-            int lenght = 0;
+            int length = 0;
             for (int i = 0; i < maxIndex; i++)
             {
                 if (file1[i] == file2[i])
                 {
-                    lenght++;
+                    length++;
                     continue;
                 }
                 
-                if (lenght > 3)
+                if (length > 3)
                 {
-                    wordList.Add(file1.Substring(i - lenght, lenght));
+                    wordList.Add(file1.Substring(i - length, length));
                 }
-                lenght = 0;
+                length = 0;
 
             }
-            if (lenght > 3)
+            if (length > 3)
             {
-                wordList.Add(file1.Substring(maxIndex - lenght, lenght));
+                wordList.Add(file1.Substring(maxIndex - length, length));
             }
 
             return wordList.ToArray();
