@@ -44,7 +44,7 @@ namespace Tests
         public void FilesComeToTheMemoryListFromTheMenuAndFromDrops()
         {
             string music = Music.Library();
-            Music.UsePlaylists(music);
+            Music.UsePlaylists(music + Path.DirectorySeparatorChar);
             Ui.Run(() =>
             {
                 using (var window = new QPlayerWindow())

@@ -876,7 +876,7 @@ namespace WelsaRio
                 if (folderNames.Length > 0)
                 {
                     string relativeDirectory = "";
-                    if (!actualDirectory.EndsWith(@"\"))
+                    if (!actualDirectory.EndsWith(@"\") && !actualDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
                         actualDirectory = actualDirectory + @"\";
                     }
