@@ -457,12 +457,7 @@ namespace WelsaRio
             {
                 return null;
             }
-            PlaylistFile firstSelectedPlaylistFile = this.GetFirstSelectedPlaylistFile(listBox);
-            if (firstSelectedPlaylistFile == null)
-            {
-                return null;
-            }
-            return firstSelectedPlaylistFile;
+            return this.GetFirstSelectedPlaylistFile(listBox);
         }
 
         internal void PlaySelected()
@@ -779,7 +774,7 @@ namespace WelsaRio
                     (selectedListBox.SelectedIndices.Count > 0));
                 this.menuItemUpdateList.Enabled = isTabSelected && this.normalPlaylist;
                 this.menuItemUpdateAll.Visible = false;
-                this.menuItemDeleteFile.Visible = (this.normalPlaylist && isTabSelected) ? hasOneOrMoreSelected : false;
+                this.menuItemDeleteFile.Visible = this.normalPlaylist && isTabSelected && hasOneOrMoreSelected;
                 this.menuItemFileCut.Visible = false;
                 this.menuItemFileCopy.Visible = hasOneOrMoreSelected;
                 this.menuItemFilePaste.Visible = (!this.normalPlaylist && Clipboard.ContainsFileDropList());
@@ -787,11 +782,11 @@ namespace WelsaRio
                 this.menuItemRenameDirectory.Visible = ((this.normalPlaylist && isTabSelected) && (selectedListBox.SelectedIndices.Count == 1));
                 this.menuItemCopyToClipboard.Visible = selectedListBox.SelectedIndices.Count == 1;
                 this.menuItemMove.Visible = (this.normalPlaylist && isTabSelected) && (selectedListBox.SelectedIndices.Count > 0);
-                this.menuItemRemoveFileFromPlaylist.Visible = (this.normalPlaylist || !isTabSelected) ? false : hasOneOrMoreSelected;
-                this.menuItemMoveSelectedFilesToTop.Visible = this.normalPlaylist ? false : hasOneOrMoreSelected;
+                this.menuItemRemoveFileFromPlaylist.Visible = !this.normalPlaylist && isTabSelected && hasOneOrMoreSelected;
+                this.menuItemMoveSelectedFilesToTop.Visible = !this.normalPlaylist && hasOneOrMoreSelected;
                 this.menuItemClearList.Visible = hasOneOrMoreSelected;
-                this.menuItemBatchScripts.Visible = (isTabSelected && (hasOneOrMoreSelected != false)) && this.normalPlaylist;
-                this.menuItemOpenWith.Visible = (isTabSelected && (hasOneOrMoreSelected != false)) && this.normalPlaylist;
+                this.menuItemBatchScripts.Visible = isTabSelected && hasOneOrMoreSelected && this.normalPlaylist;
+                this.menuItemOpenWith.Visible = isTabSelected && hasOneOrMoreSelected && this.normalPlaylist;
                 this.menuItemEditFileInfoText.Visible = hasOneOrMoreSelected;
                 VistaSecurity.AddShieldToMenuItem(this.menuItemSettings);
                 if (this.menuItemSendToClipboardList.Visible)
